@@ -1,0 +1,22 @@
+using NGUI.Scripts.UI;
+using UnityEngine;
+
+namespace letters.Scripts.Pages.LowerCase
+{
+	public class WaterController : UnityEngine.MonoBehaviour
+	{
+		public NGUI.Scripts.UI.UITexture Texture;
+
+		public float ScrollSpeed = 20f;
+
+		public WaterController()
+		{
+		}
+
+		private void Update()
+		{
+			float single = UnityEngine.Time.time * -this.ScrollSpeed;
+			this.Texture.uvRect = new UnityEngine.Rect(single, 0f, 1f, 1f);
+		}
+	}
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using Assets.FenvilorLib.Unity3D.Timer;
+using Assets.FenvilorLib.Unity3D.Utils.Extensions;
+using NGUI.Scripts.UI;
+using UnityEngine;
+using Random = UnityEngine.Random;
+using Timer = Assets.FenvilorLib.Unity3D.Timer.Timer;
+
+namespace letters.Scripts.Pages.Recognizing
+{
+    public class FishesFactory : MonoBehaviour
+    {
+        private const int AmountFishes = 6;
+
+        public Action<GameObject, string> FishCathing;
+
+        public DispatcherTimer TimerFishes;
+        public List<Fish>      Fishes;
+
+        public UITexture    FishBg;
+        public BoxCollider  HookCollider;
+        private GameObject  _prevFish;
+
+        private Vector2 _screenSize;
+        private Vector3 _fishPosition;
+        private float   _bottonUnderwaterY;
+        private string  _targetLetter;
+        private int     _letterIndex;
+        private string  _prevLetter = string.Empty;
+
+        private readonly List<string> _lettersGameList = new List<string>();
+
+        public void Reset()
+        {
+            _prevFish = null;
+
+            foreach(var fish in Fishes )
+            {
+                fish.transform.localPosition = new Vector2(2048,0);
+                fish.transform.rotation = Quaternion.identity;
+                fish.gameObject.SetActive(false);
+            }
+        }
+
+        public void Init()
+        {
+            for(var i = 1; i < AmountFishes; i++)
+            {
+                for(var j = 0; j < 2; j++)
+                {
+                    CreateFish();
+                }
+            }
+        }
+
+        public void Init(List<string> lettersGameList, string targetLetter, Vector2 screenSize, float bottonUnderwater)
+        {
+            _letterIndex = 0;
+            _targetLetter = targetLetter;
+            _bottonUnderwaterY = bottonUnderwater;
+            _screenSize = screenSize;
+
+            _lettersGameList.Clear();
+
+            _fishPosition = new Vector3(_screenSize.x / 2.0f + FishBg.width * FishBg.transform.localScale.y, 0);
+            _lettersGameList.Clear();
+
+            foreach(var s in lettersGameList )
+            {
+                _lettersGameList.Add(s);
+            }
+
+            GeneratorFishes();
+        }
+
+        private void Cathing(GameObject go, string s)
+        {
+            FishCathing(go, s);
+        }
+
+        private void GeneratorFishes()
+        {
+            var timeGenerate = TimeSpan.FromMilliseconds(200);
+
+            if(TimerFishes != null)
+            {
+                Destroy(TimerFishes);
+            }
+
+            TimerFishes = gameObject.AddComponent<DispatcherTimer>();
+            TimerFishes.Interval = timeGenerate;
+            TimerFishes.IsLooped = true;
+            TimerFishes.Tick +=  (sender, args) =>
+            {
+                if(_prevFish == null || _fishPosition.x - _prevFish.transform.localPosition.x > FishBg.width*1.5f*_prevFish.transform.localScale.x )
+                {
+                    RunFish();
+                }
+            };
+
+            TimerFishes.Begin();
+        }
+
+        private void CreateFish()
+        {
+            var fishAddCopy = Fishes[Fishes.Count-1];
+
+            fishAddCopy.Label.transform.parent = fishAddCopy.transform;
+            fishAddCopy.Label.transform.localScale = Vector3.one;
+
+            fishAddCopy.Label.color = Color.white;
+
+            fishAddCopy.gameObject.SetActive(false);
+        }
+
+        private void RunFish()
+        {
+            var amountFishes = Fishes.Count;
+            var index        = Random.Range(0, amountFishes - 1);
+
+            for(var i = 0; i < amountFishes; i++)
+            {
+                if (!Fishes[index].gameObject.activeSelf)
+                {
+                    break;
+                }
+
+                index++;
+
+                if(index >= amountFishes)
+                {
+                    index = 0;
+                }
+            }
+
+
+            if(!Fishes[index].gameObject.activeSelf)
+            {
+                _letterIndex++;
+
+                var fishAdd     = Fishes[index];
+                fishAdd.gameObject.SetActive(true);
+
+                var posStart       = new Vector3(_fishPosition.x, _bottonUnderwaterY/3);
+                var posEnd         = new Vector3(-_fishPosition.x, _bottonUnderwaterY / 2);
+                var label      = _lettersGameList[Random.Range(0, _lettersGameList.Count-1)];
+
+                var chanceCath = Random.Range(2, 3);
+
+                if(_letterIndex % chanceCath == 0)
+                {
+                    label = _targetLetter;
+                }
+
+                if (_prevLetter == label)
+                {
+                    var l = _lettersGameList.Find(s => s != _prevLetter);
+                    label = l;
+                }
+                fishAdd.transform.eulerAngles = Vector3.zero;
+                fishAdd.gameObject.GetComponent<BoxCollider>().enabled = true;
+                fishAdd.FishCathing = null;
+                fishAdd.FishCathing += Cathing;
+
+                fishAdd.Label.text    = label;
+                fishAdd.Init(posStart, posEnd, label, HookCollider);
+                _prevFish = fishAdd.gameObject;
+                _prevLetter = label;
+
+                if (_letterIndex > _lettersGameList.Count)
+                {
+                    _letterIndex = 0;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using Assets.FenvilorLib.Unity3D.Timer;
+using NGUI.Scripts.UI;
+using UnityEngine;
+
+namespace letters.Scripts.Pages.Dolphin
+{
+    public class RackAnimation : MonoBehaviour
+    {
+        private const double Duration = 500;
+        private const int AmountSprites = 3;
+
+        public UISprite Reflection;
+        public UISprite Behind;
+        public UISprite Front;
+
+        private int _animationIndex;
+        private DispatcherTimer _animationTime;
+
+        private void OnEnable()
+        {
+            _animationIndex = 1;
+            SetTexture();
+            StartAnimation();
+        }
+
+        private void OnDisable()
+        {
+            if (_animationTime != null)
+            {
+                Destroy(_animationTime);
+            }
+            _animationTime = null;
+        }
+
+        private void StartAnimation()
+        {
+            if (_animationTime != null)
+            {
+                Destroy(_animationTime);
+            }
+            _animationTime = gameObject.AddComponent<DispatcherTimer>();
+            _animationTime.IsLooped = true;
+            _animationTime.Interval = TimeSpan.FromMilliseconds(Duration);
+            _animationTime.Tick += (sender, args) =>
+            {
+                SetTexture();
+            };
+            _animationTime.Begin();
+        }
+
+        private void SetTexture()
+        {
+            Reflection.spriteName = "cut_rack_reflection_" + _animationIndex;
+            Behind.spriteName = "cut_rack_water_behind_" + _animationIndex;
+            Front.spriteName = "cut_rack_water_front_" + _animationIndex;
+            _animationIndex++;
+            if (_animationIndex > AmountSprites)
+            {
+                _animationIndex = 1;
+            }
+        }
+    }
+}

@@ -4,7 +4,6 @@ using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Layout;
 using Assets.FenvilorLib.Unity3D.Pages;
-using Assets.FenvilorLib.Unity3D.Sound;
 using Assets.FenvilorLib.Unity3D.Timer;
 using UnityEngine;
 using NGUI.Scripts.UI;

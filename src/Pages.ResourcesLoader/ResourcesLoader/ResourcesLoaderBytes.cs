@@ -19,7 +19,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
             {
                 if (_texturesFromBytes.ContainsKey(path))
                 {
-                    return _texturesFromBytes[path] as T;
+                    return _texturesFromBytes[path].Key as T;
                 }
                 var extensions = new List<String> { ".png", ".jpg", ".jpeg", ".bmp", ".tif", ".tga", ".psd" };
                 // Find first corresponding file

@@ -11,8 +11,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Input;
 using Assets.FenvilorLib.Unity3D.NGUI.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using Assets.FenvilorLib.Unity3D.Pages;
-using Assets.FenvilorLib.Unity3D.Unity3D;
-using Assets.FenvilorLib.Unity3D.Unity3D.MonoBehaviours;
 using letters.Scripts.Pages.Forming;
 using letters.Spine.Unity;
 using NGUI.Scripts.UI;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.FenvilorLib.Unity3D.Application;
-using Assets.FenvilorLib.Unity3D.HandHint.BubbleText;
 using Assets.FenvilorLib.Unity3D.HandHint.Drag;
 using Assets.FenvilorLib.Unity3D.Input;
 using Assets.FenvilorLib.Unity3D.NGUI.Input;
@@ -198,7 +197,7 @@ namespace letters.Scripts.Pages
 					if (this._hintTimber != null && this._hintTimber != this._activeTimber)
 					{
 						this.StopDragHint();
-						if (this._hintTimber.transform.localPosition != this._hintTimber.StartPosition)
+						if (this._hintTimber.transform.localPosition != (UnityEngine.Vector3) this._hintTimber.StartPosition)
 						{
 							this._hintTimber.transform.localPosition = this._hintTimber.StartPosition;
 							this._hintTimber.StartAnimation(true);

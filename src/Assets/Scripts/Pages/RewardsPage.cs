@@ -16,7 +16,6 @@ using Assets.FenvilorLib.Unity3D.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.Input;
 using Assets.FenvilorLib.Unity3D.NGUI.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.Pages;
-using Assets.FenvilorLib.Unity3D.NGUI.Resources;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using letters.Scripts.Pages.Rewards;

@@ -6,7 +6,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Pages;
 using Assets.FenvilorLib.Unity3D.NGUI.Popup;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.Popup;
-using Assets.FenvilorLib.Unity3D.StandardClasses;
 using Assets.FenvilorLib.Unity3D.Timer;
 using letters.Scripts.Pages.StartMenu;
 using NGUI.Scripts.Internal;

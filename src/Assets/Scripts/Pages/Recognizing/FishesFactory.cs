@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Timer;
-using Assets.FenvilorLib.Unity3D.Utils.Extensions;
 using NGUI.Scripts.UI;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Timer = Assets.FenvilorLib.Unity3D.Timer.Timer;
 
 namespace letters.Scripts.Pages.Recognizing
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Animations;
+using EasingFunction = Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -3,16 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
-using Assets.FenvilorLib.Unity3D.Application.EntryPoint;
 using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.FenvilorLib.Unity3D.Application;
-using Assets.FenvilorLib.Unity3D.NGUI.PageGame;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using NGUI.Scripts.Internal;
 using NGUI.Scripts.UI;
 using letters.Scripts.Pages.Recognizing;
 using Assets.FenvilorLib.Unity3D.HandHint.Tap;
-using Assets.FenvilorLib.Unity3D.NGUI.PageGame.LearningApps;
 using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts.Pages.Rewards;
 

@@ -1,13 +1,10 @@
 using System;
-using letters.Scripts.Managers;
 using letters.Spine.Unity;
-using letters.Scripts.Utils;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
 using NGUI.Scripts.UI;
 using UnityEngine;
-using Utilities = Assets.FenvilorLib.Unity3D.Utils.Utilities;
 
 namespace letters.Scripts.Pages.Identifying
 {

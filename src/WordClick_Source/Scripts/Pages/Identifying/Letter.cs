@@ -3,7 +3,6 @@ using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using NGUI.Scripts.UI;
 using UnityEngine;
-using Utilities = Assets.FenvilorLib.Unity3D.Utils.Utilities;
 
 namespace letters.Scripts.Pages.Identifying
 {

@@ -3,7 +3,7 @@ using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.NGUI.Pages;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using UnityEngine;
-using Application = letters.Application;
+using Application = letters.Scripts.Application;
 
 namespace letters.Scripts.Pages
 {

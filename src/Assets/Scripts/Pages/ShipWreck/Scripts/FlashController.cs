@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.FenvilorLib.Unity3D.Animations;
+using EasingFunction = Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Input;
 using Assets.FenvilorLib.Unity3D.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.Input;

@@ -1,0 +1,9 @@
+namespace Assets.FenvilorLib.Unity3D.Animations.EasingFunction
+{
+    public enum EasingMode
+    {
+        EaseIn,
+        EaseOut,
+        EaseInOut
+    }
+}

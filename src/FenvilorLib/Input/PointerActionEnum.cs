@@ -1,0 +1,9 @@
+namespace Assets.FenvilorLib.Unity3D.Input
+{
+    public enum PointerActionEnum
+    {
+        Down,
+        Move,
+        Up
+    }
+}

@@ -1,0 +1,25 @@
+using NGUI.Scripts.UI;
+using UnityEngine;
+
+namespace Assets.FenvilorLib.Unity3D.NGUI.Pages
+{
+    /// <summary>
+    /// Shows PressedSprite on Target while pressed and NormalSprite otherwise; does nothing while disabled.
+    /// </summary>
+    public class UIImageButtonSimple : MonoBehaviour
+    {
+        public UISprite Target;
+        public string NormalSprite;
+        public string PressedSprite;
+
+        private void OnPress(bool isPressed)
+        {
+            if (!enabled)
+            {
+                return;
+            }
+
+            Target.spriteName = isPressed ? PressedSprite : NormalSprite;
+        }
+    }
+}

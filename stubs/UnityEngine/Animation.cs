@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.Animation (Unity engine): the legacy animation component; it has no clips here, so Play
+// only marks it playing until Stop.
+namespace UnityEngine
+{
+    public class Animation : Behaviour
+    {
+        private bool _playing;
+
+        public bool isPlaying
+        {
+            get { return _playing; }
+        }
+
+        public bool Play()
+        {
+            _playing = true;
+            return true;
+        }
+
+        public void Stop()
+        {
+            _playing = false;
+        }
+    }
+}

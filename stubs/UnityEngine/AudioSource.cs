@@ -16,6 +16,9 @@ namespace UnityEngine
         [SerializeField]
         private bool _playOnAwake = true;
 
+        /// <summary>Host: the names of the clips played so far, in order.</summary>
+        public static readonly System.Collections.Generic.List<string> Played = new System.Collections.Generic.List<string>();
+
         private bool _playing;
         private float _startTime;
 
@@ -68,6 +71,10 @@ namespace UnityEngine
         {
             _playing = _clip != null;
             _startTime = Time.time;
+            if (_playing)
+            {
+                Played.Add(_clip.name);
+            }
         }
 
         public void Stop()

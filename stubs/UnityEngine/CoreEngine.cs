@@ -94,6 +94,7 @@ namespace UnityEngine
             Input.SetMouse(Vector3.zero, false);
             Input.EndFrame();
             Resources.Clear();
+            AudioSource.Played.Clear();
         }
 
         private static void SendToRunning(string message)

@@ -166,7 +166,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo field)
         {
-            if (field.IsNotSerialized || field.IsInitOnly || field.IsLiteral || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null))
+            if (field.GetCustomAttribute<NonSerializedAttribute>() != null || field.IsInitOnly || field.IsLiteral || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null))
             {
                 return false;
             }
@@ -202,7 +202,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (value.GetType().IsClass && value.GetType().IsSerializable)
+            if (value.GetType().IsClass && (value.GetType().Attributes & TypeAttributes.Serializable) != 0)
             {
                 var copy = Activator.CreateInstance(value.GetType(), true);
                 CopyFields(value, copy, map);

@@ -1,0 +1,39 @@
+using System.Globalization;
+using System.Linq;
+using letters.Example;
+using letters.Scripts.Pages;
+using UnityEngine;
+using Xunit;
+
+namespace letters.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartShowsTheStartMenuWithItsMusicAndCountsTheLaunch()
+        {
+            var application = Game.Start();
+
+            Assert.IsType<StartMenuPage>(Game.CurrentPage);
+            Assert.Contains(application.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "Sounds/BackgroundMusic/MenuSound" && a.isPlaying);
+            Assert.Equal(1, application.AppOptions.LaunchCount);
+            Assert.Single(Game.CurrentPage.PopUps);
+            Assert.Equal("_USA", application.PrefixLanguage);
+
+            application = Game.Start(keepPrefs: true);
+
+            Assert.Equal(2, application.AppOptions.LaunchCount);
+            Assert.Empty(Game.CurrentPage.PopUps);
+        }
+
+        [Fact]
+        public void ALanguageOtherThanAmericanEnglishHasNoPrefix()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-GB");
+            Engine.Reset();
+            var application = StartScene.Build();
+
+            Assert.Equal(string.Empty, application.PrefixLanguage);
+        }
+    }
+}

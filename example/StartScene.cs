@@ -19,7 +19,8 @@ namespace letters.Example
     {
         public static GameObject Prefabs;
 
-        public static Application Build()
+        /// <summary>Builds the start scene; configure sets the application's fields as the scene would before Awake.</summary>
+        public static Application Build(System.Action<Application> configure = null)
         {
             Prefabs = new GameObject("Prefabs");
             Prefabs.SetActive(false);
@@ -30,6 +31,10 @@ namespace letters.Example
             var application = root.AddComponent<Application>();
             application.SpineLoadingScreenPrefab = Add<SpineLoadingScreen>(Prefabs, "SpineLoadingScreen");
             application.StartPage = BuildStartMenuPage(new GameObject("UI Root")).gameObject;
+            if (configure != null)
+            {
+                configure(application);
+            }
             root.SetActive(true);
             return application;
         }

@@ -39,7 +39,7 @@ namespace letters.Tests
         }
 
         /// <summary>Starts the game anew; keepPrefs starts it again on the settings of the last start.</summary>
-        public static Application Start(bool keepPrefs = false)
+        public static Application Start(bool keepPrefs = false, Action<Application> configure = null)
         {
             Engine.Reset();
             UnityEngine.Random.InitState(1);
@@ -52,7 +52,7 @@ namespace letters.Tests
             Store.SetPaidForTest(false);
             DeviceNativePlugin.Requests.Clear();
             PopUpBase.AnimateOpenClose = false;
-            var application = StartScene.Build();
+            var application = StartScene.Build(configure);
             StartScene.RunUntilShown();
             return application;
         }

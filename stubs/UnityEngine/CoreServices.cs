@@ -68,9 +68,13 @@ namespace UnityEngine
             Assets.Add(new KeyValuePair<string, Object>(path, asset));
         }
 
+        /// <summary>Host: the assets unloaded so far, as the player would free them.</summary>
+        public static readonly List<Object> Unloaded = new List<Object>();
+
         internal static void Clear()
         {
             Assets.Clear();
+            Unloaded.Clear();
         }
 
         public static Object Load(string path)
@@ -78,9 +82,12 @@ namespace UnityEngine
             return Load<Object>(path);
         }
 
+        // paths are matched whatever their case, as Unity's player does; a component type finds the prefab's component
         public static T Load<T>(string path) where T : Object
         {
-            return Assets.Where(pair => pair.Key == path && pair.Value is T && pair.Value).Select(pair => (T) pair.Value).FirstOrDefault();
+            return Assets.Where(pair => string.Equals(pair.Key, path, StringComparison.OrdinalIgnoreCase) && pair.Value)
+                .Select(pair => pair.Value is GameObject && typeof(Component).IsAssignableFrom(typeof(T)) ? ((GameObject) pair.Value).GetComponent(typeof(T)) : pair.Value)
+                .OfType<T>().FirstOrDefault();
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
@@ -91,6 +98,7 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object assetToUnload)
         {
+            Unloaded.Add(assetToUnload);
         }
 
         public static void UnloadUnusedAssets()

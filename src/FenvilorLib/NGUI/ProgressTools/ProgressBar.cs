@@ -34,7 +34,7 @@ namespace Assets.FenvilorLib.Unity3D.NGUI.ProgressTools
                 var item = NGUITools.AddChild(gameObject, ItemPrefab);
                 item.transform.localPosition = new Vector3((i - (ItemsCount - 1) / 2f) * ItemsSpacing, 0f, 0f);
 
-                var sprite = item.GetComponentInChildren<UISprite>();
+                var sprite = item.GetComponentInChildren<UISprite>(true);
                 sprite.fillAmount = 0f;
                 _items.Add(sprite);
             }

@@ -177,7 +177,7 @@ namespace letters.Scripts.Pages
             _timer.StopOnDisable = true;
             _timer.Tick += (sender, args) =>
             {
-                MediaPlayer.PlaySound("Acts/Identifying/Finds/find_" + _question, false);
+                MediaPlayer.PlaySound("Acts/Identifying/Finds/find_" + CheckPrefix(_question), false);
             };
             _timer.Stop();
             _timer.Begin();

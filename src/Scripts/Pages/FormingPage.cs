@@ -361,7 +361,7 @@ namespace letters.Scripts.Pages
 
         private bool CreatePart(int numberParts, Vector2 destanationPoint)
         {
-            var position = SetPositions(numberParts);
+            var position = SetPositions(numberParts - 1);
             var tmp = EntryPointBase.ResourcesLoader.Load<GameObject>("Images/Forming/Parts/" + _letter + "_part" + numberParts).GetComponent<UITexture>();
 
             if (tmp == null)

@@ -68,9 +68,10 @@ namespace letters.Tests
         /// <summary>A page object as a scene holds it: inactive under the UI root until navigated to.</summary>
         public static T Page<T>(string name) where T : PageBase
         {
-            var page = Object<T>(null, name);
-            page.gameObject.SetActive(false);
-            return page;
+            var gameObject = new GameObject(name);
+            gameObject.SetActive(false);
+            gameObject.transform.SetParent(new GameObject("UI Root").transform, false);
+            return gameObject.AddComponent<T>();
         }
 
         /// <summary>A child object with a component, as a scene holds it.</summary>

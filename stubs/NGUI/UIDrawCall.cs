@@ -5,8 +5,7 @@ namespace NGUI.Scripts.Internal
     {
         public enum Clipping
         {
-            None,
-            SoftClip
+            None
         }
     }
 }

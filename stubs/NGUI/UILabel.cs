@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UILabel (NGUI): a widget showing text, with an optional shadow or outline (no drawing; the
+// Stand-in for NGUI's UILabel (NGUI): a widget showing text, with an optional outline (no drawing; the
 // size is what is set, not measured from the text).
 using NGUI.Scripts.Internal;
 using UnityEngine;
@@ -10,7 +10,6 @@ namespace NGUI.Scripts.UI
         public enum Effect
         {
             None,
-            Shadow,
             Outline
         }
 

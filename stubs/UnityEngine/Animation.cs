@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animation (Unity engine): the legacy animation component; it has no clips here, so Play
-// only marks it playing until Stop.
+// only marks it playing.
 namespace UnityEngine
 {
     public class Animation : Behaviour
@@ -15,11 +15,6 @@ namespace UnityEngine
         {
             _playing = true;
             return true;
-        }
-
-        public void Stop()
-        {
-            _playing = false;
         }
     }
 }

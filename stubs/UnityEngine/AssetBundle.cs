@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AssetBundle (Unity engine): named assets, each a main asset with its sub-assets (a
 // texture's sprites); the host makes an empty bundle and adds them.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -15,9 +15,6 @@ namespace UnityEngine
         [SerializeField]
         private bool _enabled = true;
 
-        [SerializeField]
-        private bool _isTrigger;
-
         protected Collider()
         {
             Id = ++_nextId;
@@ -28,12 +25,6 @@ namespace UnityEngine
         {
             get { return _enabled; }
             set { _enabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return _isTrigger; }
-            set { _isTrigger = value; }
         }
 
         // an empty box at the origin while the collider is disabled or its object inactive, as in Unity
@@ -58,16 +49,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         [SerializeField]
-        private Vector3 _center = Vector3.zero;
-
-        [SerializeField]
         private Vector3 _size = Vector3.one;
-
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
 
         public Vector3 size
         {
@@ -80,7 +62,7 @@ namespace UnityEngine
             var scale = transform.lossyScale;
             var worldSize = Vector3.Scale(_size, scale);
             worldSize = new Vector3(Mathf.Abs(worldSize.x), Mathf.Abs(worldSize.y), Mathf.Abs(worldSize.z));
-            return new Bounds(transform.position + Vector3.Scale(_center, scale), worldSize);
+            return new Bounds(transform.position, worldSize);
         }
     }
 }

@@ -23,16 +23,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         [SerializeField]
-        private Vector2 _offset = Vector2.zero;
-
-        [SerializeField]
         private Vector2 _size = Vector2.one;
-
-        public Vector2 offset
-        {
-            get { return _offset; }
-            set { _offset = value; }
-        }
 
         public Vector2 size
         {
@@ -49,8 +40,8 @@ namespace UnityEngine
             }
             var scale = transform.lossyScale;
             var position = transform.position;
-            var centerX = position.x + _offset.x * scale.x;
-            var centerY = position.y + _offset.y * scale.y;
+            var centerX = position.x;
+            var centerY = position.y;
             var halfWidth = Mathf.Abs(_size.x * scale.x) * 0.5f;
             var halfHeight = Mathf.Abs(_size.y * scale.y) * 0.5f;
             return point.x >= centerX - halfWidth && point.x <= centerX + halfWidth

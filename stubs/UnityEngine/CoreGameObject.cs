@@ -22,14 +22,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(string name, bool inactiveUntilRefresh)
         {
             this.name = name;
@@ -192,11 +184,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         internal override void DestroyNow()
         {
             if (IsDestroyed)
@@ -237,11 +224,6 @@ namespace UnityEngine
         {
             get { return _gameObject != null ? _gameObject.name : base.name; }
             set { _gameObject.name = value; }
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T GetComponent<T>()
@@ -392,22 +374,6 @@ namespace UnityEngine
                     coroutine.Finished = true;
                 }
             }
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Messages.Send(this, methodName, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

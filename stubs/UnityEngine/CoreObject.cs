@@ -79,11 +79,6 @@ namespace UnityEngine
             IsDestroyed = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
         public static Object Instantiate(Object original, Transform parent)
         {
             GameObject go = original as GameObject ?? (original as Component)?.gameObject;

@@ -77,11 +77,6 @@ namespace UnityEngine
             Unloaded.Clear();
         }
 
-        public static Object Load(string path)
-        {
-            return Load<Object>(path);
-        }
-
         // paths are matched whatever their case, as Unity's player does; a component type finds the prefab's component
         public static T Load<T>(string path) where T : Object
         {
@@ -149,40 +144,14 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out var value) && value is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var value) && value is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var value) && value is string s ? s : defaultValue;
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
         }
 
         public static void DeleteAll()
@@ -208,11 +177,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message)
-        {
-            Console.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
         {
             Console.WriteLine(message);
         }

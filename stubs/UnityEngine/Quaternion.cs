@@ -24,12 +24,6 @@ namespace UnityEngine
             get { return new Quaternion(0f, 0f, 0f, 1f); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return ToEuler(this); }
-            set { this = Euler(value); }
-        }
-
         public static Quaternion Euler(float x, float y, float z)
         {
             var hx = x * Mathf.Deg2Rad * 0.5f;
@@ -77,48 +71,6 @@ namespace UnityEngine
         }
 
         #endregion
-
-        private static Vector3 ToEuler(Quaternion q)
-        {
-            // rotation matrix R = Ry * Rx * Rz
-            var m12 = 2f * (q.y * q.z - q.w * q.x);
-            float ex, ey, ez;
-            if (Math.Abs(m12) < 0.99999f)
-            {
-                var m02 = 2f * (q.x * q.z + q.w * q.y);
-                var m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-                var m10 = 2f * (q.x * q.y + q.w * q.z);
-                var m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-                ex = (float)Math.Asin(-m12);
-                ey = (float)Math.Atan2(m02, m22);
-                ez = (float)Math.Atan2(m10, m11);
-            }
-            else
-            {
-                // looking straight up or down: z is folded into y
-                var m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                var m20 = 2f * (q.x * q.z - q.w * q.y);
-                ex = m12 < 0f ? (float)Math.PI / 2f : -(float)Math.PI / 2f;
-                ey = (float)Math.Atan2(-m20, m00);
-                ez = 0f;
-            }
-            return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-        }
-
-        // radians to degrees in [0, 360)
-        private static float Degrees(float radians)
-        {
-            var d = radians * Mathf.Rad2Deg % 360f;
-            if (d <= 0f)
-            {
-                d += 360f; // also turns -0 into 0 below
-            }
-            if (d >= 360f)
-            {
-                d = 0f;
-            }
-            return d;
-        }
 
         public override string ToString()
         {

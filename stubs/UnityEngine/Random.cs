@@ -10,12 +10,6 @@ namespace UnityEngine
             _random = new System.Random(seed);
         }
 
-        // in [0, 1], both ends included
-        public static float value
-        {
-            get { return (float)(_random.Next(0, 16777217) / 16777216.0); }
-        }
-
         // max excluded; min when the range is empty
         public static int Range(int min, int max)
         {
@@ -24,12 +18,6 @@ namespace UnityEngine
                 return min;
             }
             return _random.Next(min, max);
-        }
-
-        // both ends included
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
         }
     }
 }

@@ -18,11 +18,6 @@ namespace UnityEngine
             _bytes = bytes ?? new byte[0];
         }
 
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(_bytes); }
-        }
-
         public byte[] bytes
         {
             get { return _bytes; }

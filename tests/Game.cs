@@ -80,6 +80,14 @@ namespace letters.Tests
             return StartScene.Add<T>(parent == null ? new GameObject("UI Root") : parent.gameObject, name);
         }
 
+        /// <summary>A plain child object, as a scene holds containers and places.</summary>
+        public static GameObject Child(Component parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
         /// <summary>A press and release on an object, as NGUI delivers it: OnPress(true), OnPress(false), OnClick.</summary>
         public static void Click(Component target, float holdSeconds = 0.1f)
         {

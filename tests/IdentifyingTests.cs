@@ -34,15 +34,15 @@ namespace letters.Tests
             Game.Current.AppOptions.SavelettersSetProgress(set, setFinished);
             var page = Game.Activity<IdentifyingPage>(set);
             page.Background = Game.Object<UITexture>(page, "Background");
-            page.ContainerBubble = Child(page, "ContainerBubble");
+            page.ContainerBubble = Game.Child(page, "ContainerBubble");
             page.ProgressBar = Game.ProgressBar(page);
             page.TapHint = Game.Object<TapHandHint>(page, "TapHint");
             page.TapHint.gameObject.SetActive(false);
             var animations = page.Animations = Game.Object<IdentifyingAnimations>(page, "Animations");
-            animations.ContainerZoom = Child(animations, "ContainerZoom");
-            animations.ContainerElement = Child(animations.ContainerZoom.transform, "ContainerElement");
-            animations.ContainerLetters = Child(animations.ContainerElement.transform, "ContainerLetters");
-            animations.ContainerCat = Child(animations.ContainerElement.transform, "ContainerCat");
+            animations.ContainerZoom = Game.Child(animations, "ContainerZoom");
+            animations.ContainerElement = Game.Child(animations.ContainerZoom.transform, "ContainerElement");
+            animations.ContainerLetters = Game.Child(animations.ContainerElement.transform, "ContainerLetters");
+            animations.ContainerCat = Game.Child(animations.ContainerElement.transform, "ContainerCat");
             animations.Cat = Game.Skeleton(animations.ContainerCat.transform, "Cat");
             animations.CutShellPrefab = Game.Object<UITexture>(StartScene.Prefabs.transform, "CutShell");
             page.Letter = Game.Object<UILabel>(page, "Letter");
@@ -61,13 +61,6 @@ namespace letters.Tests
 
         private static string[] Clips(string names)
             => names.Split(' ').Select(n => Sounds + n).ToArray();
-
-        private static GameObject Child(Component parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
 
         private static List<UILabel> Labels(IdentifyingPage page)
             => page.Animations.ContainerLetters.GetComponentsInChildren<UILabel>().ToList();

@@ -28,7 +28,7 @@ namespace letters.Tests
             options.SavelettersSetProgress(set, setFinished);
             var page = Game.Activity<NamingPage>(set);
             var preloader = page.NamingPreloader = Game.Object<NamingPreloader>(page, "NamingPreloader");
-            var panel = (preloader.PreloaderPanel = Child(preloader, "PreloaderPanel")).transform;
+            var panel = (preloader.PreloaderPanel = Game.Child(preloader, "PreloaderPanel")).transform;
             panel.gameObject.SetActive(false);
             preloader.Background = Game.Object<UITexture>(panel, "Background");
             preloader.Water = Game.Object<UITexture>(panel, "Water");
@@ -38,11 +38,11 @@ namespace letters.Tests
             eyes.spriteList.AddRange(new[] { 1, 2 }.Select(i => new UISpriteData { name = "cut_activity_1_cat_eyes_" + i }));
             Resources.Add("Images/Naming/Boat/NamingBoatAtlas", eyes.gameObject);
 
-            var activity = (page.ActivityPanel = Child(page, "ActivityPanel")).transform;
+            var activity = (page.ActivityPanel = Game.Child(page, "ActivityPanel")).transform;
             activity.gameObject.SetActive(false);
-            page.BackgroundContainer = Child(activity, "BackgroundContainer");
+            page.BackgroundContainer = Game.Child(activity, "BackgroundContainer");
             page.Underwater = Game.Object<UITexture>(page.BackgroundContainer.transform, "Underwater");
-            page.BubbleContainer = Child(activity, "BubbleContainer");
+            page.BubbleContainer = Game.Child(activity, "BubbleContainer");
             var fishes = Game.Object<FishController>(activity, "Fishes");
             fishes.Fishes = Enumerable.Range(1, 2).Select(i => Game.Object<UITexture>(fishes, "Fish" + i).gameObject).ToList();
             var letters = page.LettersController = Game.Object<LettersController>(activity, "Letters");
@@ -51,7 +51,7 @@ namespace letters.Tests
             page.NextButton = Game.Object<BoxCollider>(activity, "NextButton");
             page.NextButton.transform.localPosition = new Vector3(900, 0, 0);
             page.PrevButton = Game.Object<BoxCollider>(activity, "PrevButton");
-            page.HomeButton = Child(page, "HomeButton");
+            page.HomeButton = Game.Child(page, "HomeButton");
             page.ProgressBar = Game.ProgressBar(page);
             page.TapHint = Game.Object<TapHandHint>(page, "TapHint");
             page.TapHint.gameObject.SetActive(false);
@@ -60,11 +60,6 @@ namespace letters.Tests
             Game.AddClips(0.5f, "Acts/Naming/sub_diving Acts/Naming/letter_touch alphabet/upper alphabet/lower BackgroundEffects/underwater_ambience"
                 .Split(' ').Select(c => Sounds + c).Concat("a b c w y z_USA".Split(' ').Select(c => Name + c)).ToArray());
             return page;
-        }
-
-        private static GameObject Child(Component parent, string name)
-        {
-            return Game.Object<UIWidget>(parent, name).gameObject;
         }
 
         // A press and release on an arrow as NGUI delivers it: the press only where its collider takes it.

@@ -21,10 +21,10 @@ namespace letters.Tests
             page.Background = Game.Object<UITexture>(page, "Background");
             page.Preloader = Game.Object<RecognizingPreloader>(page, "Preloader");
             page.Preloader.Background = Game.Object<UITexture>(page.Preloader, "Sea");
-            page.Preloader.Boat = Child(page.Preloader, "Boat").transform;
+            page.Preloader.Boat = Game.Child(page.Preloader, "Boat").transform;
             page.BoatShift = page.Preloader.gameObject.AddComponent<BoatShift>();
-            page.ContainerBubble = Child(page, "Bubbles");
-            page.Act = Child(page, "Act");
+            page.ContainerBubble = Game.Child(page, "Bubbles");
+            page.Act = Game.Child(page, "Act");
             var hook = Game.Object<BoxCollider>(page.Act.transform, "Hook");
             hook.size = new Vector3(40, 100, 1);
             page.Hook = hook.gameObject;
@@ -42,26 +42,19 @@ namespace letters.Tests
                 factory.Fishes.Add(fish);
             }
             factory.FishBg = factory.Fishes[0].GetComponent<UITexture>();
-            var statistic = (page.ContainerStatistic = Child(page.Act.transform, "Statistic")).transform;
+            var statistic = (page.ContainerStatistic = Game.Child(page.Act.transform, "Statistic")).transform;
             for (var i = 0; i < 3; i++)
             {
                 page.FishesPrize.Add(Game.Object<UITexture>(statistic, "Prize" + i));
             }
             page.LabelName = Game.Object<UILabel>(statistic, "Letter");
             page.ProgressBar = Game.ProgressBar(statistic);
-            page.ContainerButtonCatch = Child(page.Act.transform, "CatchContainer");
+            page.ContainerButtonCatch = Game.Child(page.Act.transform, "CatchContainer");
             page.CatchButton = Game.Object<UIButtonSimpleBase>(page.ContainerButtonCatch.transform, "CatchButton");
             page.TapHint = Game.Object<TapHandHint>(page, "TapHint");
             page.GameField = Game.Object<UIButtonSimpleBase>(page, "GameField");
             Game.AddTextures("Images/BG/sea", "Images/BG/activity_3_back", "Images/Recognizing/fish_cartoon_gray", "Images/Recognizing/fish_cartoon_green");
             return page;
-        }
-
-        private static GameObject Child(Component parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
 
         /// <summary>Waits for a fitting fish at the hook, presses the catch button, runs on.</summary>

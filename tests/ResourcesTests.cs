@@ -16,7 +16,7 @@ namespace letters.Tests
     public class ResourcesTests
     {
         private const string SheetMeta = "TextureImporter:\n  spriteSheet:\n    sprites:\n    - name: hero_0\n      rect:\n        serializedVersion: 2\n        x: 0\n        y: 0\n        width: 32\n        height: 16\n"
-            + "    - name: hero_1\n      rect:\n        serializedVersion: 2\n        x: 32\n        y: 0\n        width: 32\n        height: 16\n  textureSettings:\n    wrapMode: 1\n";
+            + "    - name: hero_1\n      rect:\n        serializedVersion: 2\n        x: 32\n        y: 0\n        width: 32\n        height: 16\n  textureSettings:\n    wrapMode: 0\n";
 
         public class Poster : MonoBehaviour
         {
@@ -96,9 +96,9 @@ namespace letters.Tests
             var sprites = loader.ExtractSprites("Images/Sheet", texture);
 
             Assert.Equal(64, texture.width);
-            Assert.Equal(TextureWrapMode.Clamp, texture.wrapMode);
+            Assert.Equal(TextureWrapMode.Repeat, texture.wrapMode);
             Assert.Equal(new[] { "hero_0", "hero_1" }, sprites.Select(s => s.name));
-            Assert.Equal(32, sprites[1].rect.x);
+            Assert.Equal(new Rect(32, 0, 32, 16).ToString(), sprites[1].rect.ToString());
             Assert.Same(texture, loader.Load<Texture2D>("Images/Sheet"));
             Assert.Same(sprites, loader.ExtractSprites("Images/Sheet", texture));
 
@@ -126,14 +126,9 @@ namespace letters.Tests
         }
 
         [Fact]
-        public void YamlParserReadsRectsWrapModeAndSize()
+        public void YamlParserReadsAnEmptySheetAnUnknownWrapModeAndTheSize()
         {
-            var infos = YAMLParser.ParseSpritesRect(SheetMeta);
-
-            Assert.Equal(2, infos.Count);
-            Assert.Equal(new Rect(32, 0, 32, 16).ToString(), infos[1].Rect.ToString());
             Assert.Null(YAMLParser.ParseSpritesRect("TextureImporter:\n  spriteSheet:\n    sprites: []\n"));
-            Assert.Equal(TextureWrapMode.Repeat, YAMLParser.ParseWrapMode("    wrapMode: 0\n"));
             Assert.Equal(TextureWrapMode.Clamp, YAMLParser.ParseWrapMode("    wrapMode: 2\n"));
             Assert.Equal(TextureWrapMode.Repeat, YAMLParser.ParseWrapMode("nothing here"));
             Assert.Equal(100f, YAMLParser.ParseSpriteSize("  spritePixelsToUnits: 100\n"));
@@ -167,11 +162,11 @@ namespace letters.Tests
             var renderer = StartScene.Add<SpriteRenderer>(holder, "Renderer");
             var poster = StartScene.Add<Poster>(holder, "Poster");
             var material = new Material();
-            settings.ImagesToLoad.Add(new AssetToLoad { Path = "Images/Hero", ObjectsToLoading = new List<ObjectToLoad>
+            settings.ImagesToLoad.Add(new AssetToLoad { Path = "Images/Hero.png", ObjectsToLoading = new List<ObjectToLoad>
             {
                 new ObjectToLoad { Component = widget }, new ObjectToLoad { Component = renderer, SpriteName = "hero_1" }, new ObjectToLoad { Component = poster }
             } });
-            settings.MaterialsToLoad.Add(new AssetToLoad { Path = "Images/Hero", ObjectsToLoading = new List<ObjectToLoad> { new ObjectToLoad { Material = material }, new ObjectToLoad() } });
+            settings.MaterialsToLoad.Add(new AssetToLoad { Path = "Images/Hero.png", ObjectsToLoading = new List<ObjectToLoad> { new ObjectToLoad { Material = material }, new ObjectToLoad() } });
             var events = new List<string>();
             settings.LoadStarted += () => events.Add("LoadStarted");
             settings.LoadFinished += () => events.Add("LoadFinished");
@@ -193,7 +188,7 @@ namespace letters.Tests
             Assert.Null(poster.Picture);
             Assert.Null(material.mainTexture);
             Assert.Equal(new[] { "LoadStarted", "LoadFinished", "UnloadStarted", "UnloadFinished" }, events);
-            Assert.Contains("Assets/Resources/Images/Hero.meta", settings.GetLoadUnloadRules());
+            Assert.Contains("Assets/Resources/Images/Hero.png.meta", settings.GetLoadUnloadRules());
         }
 
         [Fact]

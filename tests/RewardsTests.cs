@@ -102,11 +102,15 @@ namespace letters.Tests
             Assert.Null(Popup(pier));
             Assert.Equal(0, Options.ShipTypeIndex + Options.NamingProgress + Options.GetShipProgress(1));
             Assert.False(Options.GetLettersSetValue(0) || Options.GetlettersSetProgress(1) || reset.enabled);
+            Assert.Equal("cut_button_reset_3", pier.ResetButtonSprite.spriteName);
             Assert.Null(pier.GetComponentInChildren<BoatWaterAnimation>());
             Game.Open(Game.Page<PageBase>("BoatSelection"));
+            Options.ShipTypeIndex = 1;
             EntryPointBase.NavigationController.GoBack();
             Engine.Run(2f);
             Assert.Equal(Pier + "PierIntro", Last());
+            Assert.True(reset.enabled);
+            Assert.Equal("cut_button_reset_1", pier.ResetButtonSprite.spriteName);
         }
 
         [Fact]
@@ -282,7 +286,10 @@ namespace letters.Tests
             pier.ResetButton = Add<UIButtonLockable>(pier);
             pier.ResetButton.gameObject.AddComponent<BoxCollider>();
             pier.ResetButtonSprite = pier.ResetButton.gameObject.AddComponent<UISprite>();
-            pier.ResetButton.gameObject.AddComponent<UIImageButtonSimple>().Target = pier.ResetButtonSprite;
+            var resetImage = pier.ResetButton.gameObject.AddComponent<UIImageButtonSimple>();
+            resetImage.Target = pier.ResetButtonSprite;
+            resetImage.NormalSprite = "cut_button_reset_1";
+            resetImage.PressedSprite = "cut_button_reset_2";
             pier.TapHint = Add<TapHandHint>(pier, false);
             var popup = Add<SimpleImagePopUp>(null);
             popup.YesButton = Add<UIButtonLockable>(popup).gameObject;

@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using letters.Example;
 using letters.Scripts.Pages;
 using UnityEngine;
 using Xunit;
@@ -29,9 +28,7 @@ namespace letters.Tests
         [Fact]
         public void ALanguageOtherThanAmericanEnglishHasNoPrefix()
         {
-            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-GB");
-            Engine.Reset();
-            var application = StartScene.Build();
+            var application = Game.Start(configure: _ => CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-GB"));
 
             Assert.Equal(string.Empty, application.PrefixLanguage);
         }

@@ -216,7 +216,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
                             else if (typeof(Sprite).IsAssignableFrom(accessor.Type))
                             {
                                 var sprites =
-                                    EntryPointBase.ResourcesLoader.ExtractSprites(asset.Path,
+                                    EntryPointBase.ResourcesLoader.ExtractSprites(asset.PathWithoutExtension,
                                         (Texture2D)asset.LoadedTexture);
                                 var sprite = sprites.Find(x => x.name.Equals(objectToAttach.SpriteName));
                                 accessor.SetResources(component, sprite);

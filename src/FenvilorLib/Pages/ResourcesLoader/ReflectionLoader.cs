@@ -24,7 +24,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
             object value = asset.LoadedTexture;
             if (typeof(Sprite).IsAssignableFrom(GetMemberType(member)))
             {
-                var sprites = EntryPointBase.ResourcesLoader.ExtractSprites(asset.Path, (Texture2D)asset.LoadedTexture);
+                var sprites = EntryPointBase.ResourcesLoader.ExtractSprites(asset.PathWithoutExtension, (Texture2D)asset.LoadedTexture);
                 value = sprites.Find(x => x.name.Equals(item.SpriteName));
             }
             SetMemberValue(member, component, value);

@@ -133,11 +133,12 @@ namespace letters.Tests
             Resources.Add("Images/Bubbles/BubblesAtlas", atlas.gameObject);
         }
 
-        /// <summary>A progress bar whose items are sprites, as a scene wires it.</summary>
+        /// <summary>A progress bar whose items hold their sprite on a child, as a scene wires it.</summary>
         public static ProgressBar ProgressBar(Component parent)
         {
             var bar = Object<ProgressBar>(parent, "ProgressBar");
-            bar.ItemPrefab = Object<UISprite>(StartScene.Prefabs.transform, "ProgressItem").gameObject;
+            bar.ItemPrefab = Child(StartScene.Prefabs.transform, "ProgressItem");
+            Object<UISprite>(bar.ItemPrefab.transform, "Fill");
             return bar;
         }
 

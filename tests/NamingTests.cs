@@ -179,6 +179,25 @@ namespace letters.Tests
             Assert.False(page.TapHint.IsAnimating);
             Engine.Run(1.5f);
             Assert.True(page.TapHint.IsAnimating);
+
+            page.NextButton.SendMessage("OnPress", true);
+            Engine.Run(2.6f);
+            page.NextButton.SendMessage("OnPress", false);
+            Engine.Run(2.6f);
+            Assert.Equal("Aa a", Shown(page));
+        }
+
+        [Fact]
+        public void ALetterTappedBeforeItFirstSlidesInIsTakenAndTheLettersStillCome()
+        {
+            var page = Build();
+            page.ActivityPanel.SetActive(true);
+            EntryPointBase.NavigationController.NavitageTo(page);
+            Engine.Run(0.5f);
+            Game.Click(page.LettersController.BigLetterButton);
+            Assert.Contains(Sounds + "Acts/Naming/letter_touch", AudioSource.Played);
+            Engine.Run(7.6f);
+            Assert.Equal("Aa a", Shown(page));
         }
 
         [Fact]
@@ -199,6 +218,7 @@ namespace letters.Tests
 
             page = Arrive(Build(0, 1, setFinished: true));
             Assert.False(page.ProgressBar.gameObject.activeSelf);
+            Assert.Equal(0, page.ProgressBar.transform.childCount);
             Assert.Equal("Bb b,Cc c,Aa a", string.Join(",", "bca".Select(c => Step(page, page.NextButton))));
             Assert.Same(page, Game.CurrentPage);
             Assert.Equal(1, Game.Current.AppOptions.NamingProgress);

@@ -140,11 +140,14 @@ namespace letters.Tests
             Engine.Reset();
             var bundle = new AssetBundle();
             var texture = new Texture2D(4, 4);
-            bundle.Add("Assets/Resources/Images/Hero.png", texture);
+            var sprite = Sprite.Create(texture, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
+            bundle.Add("Assets/Resources/Images/Hero.png", texture, sprite);
             var loader = new ResourcesLoaderFromAssetBundle();
             loader.SetAssetBundles(new List<AssetBundle> { bundle });
 
             Assert.Same(texture, loader.FindAssetByFullPath<Texture2D>("Assets/Resources/Images/Hero"));
+            Assert.Same(texture, loader.Load<Texture2D>("Images/Hero"));
+            Assert.Same(sprite, loader.ExtractSprites("Images/Hero", texture).Single());
             Assert.Throws<ArgumentException>(() => loader.FindAssetByFullPath<Texture2D>("Assets/Resources/Images/Villain"));
         }
 
@@ -189,6 +192,11 @@ namespace letters.Tests
             Assert.Null(material.mainTexture);
             Assert.Equal(new[] { "LoadStarted", "LoadFinished", "UnloadStarted", "UnloadFinished" }, events);
             Assert.Contains("Assets/Resources/Images/Hero.png.meta", settings.GetLoadUnloadRules());
+
+            CaptureErrors(() => holder.SetActive(true));
+            settings.RemoveSafely();
+            Assert.True(settings == null);
+            Assert.Equal(64, widget.mainTexture.width);
         }
 
         [Fact]

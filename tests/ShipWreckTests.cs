@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Assets.FenvilorLib.Unity3D.HandHint.Drag;
 using Assets.FenvilorLib.Unity3D.NGUI.Input;
 using Assets.FenvilorLib.Unity3D.NGUI.Layout;
@@ -39,6 +40,10 @@ namespace letters.Tests
             var before = moving.Select(t => t.localPosition).ToArray();
             Engine.Run(1f);
             Assert.All(moving.Zip(before), m => Assert.NotEqual(m.Second, m.First.localPosition));
+            animals.gameObject.SetActive(false);
+            animals.gameObject.SetActive(true);
+            var completed = (System.Delegate) typeof(Fish).GetField("AnimationCompleted", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animals.Fishes[0]);
+            Assert.Single(completed.GetInvocationList());
             Engine.Run(15f);
             Assert.Contains(page.ContainerBubble.GetComponentsInChildren<Bubble>(), b => b.AnimationShow && b.transform.localPosition.y > -960f);
             Assert.Contains(animals.Fishes, f => f.gameObject.activeSelf && Mathf.Abs(f.transform.localPosition.x) < 1200f);

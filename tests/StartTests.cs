@@ -32,5 +32,20 @@ namespace letters.Tests
 
             Assert.Equal(string.Empty, application.PrefixLanguage);
         }
+
+        [Fact]
+        public void StopAllSoundsStopsASoundsLineThatANewerOneFollowed()
+        {
+            var player = Game.Start().AppMediaPlayer;
+            Game.AddClips(1f, "Sounds/one", "Sounds/two", "Sounds/three", "Sounds/four");
+
+            player.PlaySoundsLine("one", "two");
+            player.PlaySoundsLine("three", "four");
+            player.StopAllSounds();
+            Engine.Run(3f);
+
+            Assert.DoesNotContain("Sounds/two", AudioSource.Played);
+            Assert.DoesNotContain("Sounds/four", AudioSource.Played);
+        }
     }
 }

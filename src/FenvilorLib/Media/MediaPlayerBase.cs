@@ -55,10 +55,15 @@ namespace Assets.FenvilorLib.Unity3D.Media
         }
 
         /// <summary>
-        /// Plays the sounds one after another, OffsetTime apart.
+        /// Plays the sounds one after another, OffsetTime apart, in place of the line being played.
         /// </summary>
         public void PlaySoundsLine(params string[] names)
         {
+            if (_soundsLine != null)
+            {
+                EntryPointBase.Current.StopCoroutine(_soundsLine);
+            }
+
             _soundsLine = EntryPointBase.Current.StartCoroutine(PlayLine(names));
         }
 

@@ -7,6 +7,8 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
 {
     public class ResourcesLoaderFromAssetBundle : ResourcesLoaderBase
     {
+        const string PathToResources = "Assets/Resources/";
+
         string _appName;
         List<AssetBundle> _assetBundles = new List<AssetBundle>();
 
@@ -24,7 +26,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
 
         public override T Load<T>(string path)
         {
-            return Resources.Load<T>(path);
+            return FindAssetByFullPath<T>(PathToResources + path);
         }
 
         public override void Unload(UnityEngine.Object T)
@@ -37,7 +39,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
                 Path.GetDirectoryName(path) +
                 "/" +
                 Path.GetFileNameWithoutExtension(path);
-            return Resources.LoadAll<Sprite>(resourcesPath).ToList();
+            return FindAssetsByFullPath<Sprite>(PathToResources + resourcesPath);
         }
 
         protected List<T> FindAssetsByFullPath<T> (string assetName) where T:UnityEngine.Object

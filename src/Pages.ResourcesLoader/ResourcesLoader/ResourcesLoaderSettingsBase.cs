@@ -310,6 +310,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
         public void RemoveSafely()
         {
             LoadAssets();
+            UnloadOnDisable = false;
             DestroyImmediate(this);
         }
     }

@@ -56,7 +56,12 @@ namespace Assets.FenvilorLib.Unity3D.NGUI.ProgressTools
 
             foreach (var item in _items)
             {
-                Destroy(item.gameObject);
+                var root = item.transform;
+                while (root.parent != transform)
+                {
+                    root = root.parent;
+                }
+                Destroy(root.gameObject);
             }
 
             _items.Clear();

@@ -21,6 +21,7 @@ namespace letters.Scripts.Pages.ShipWreck
         private Fish _turtleAnimation;
         private Vector3 _fishPosition = new Vector3(1200f, 300f, 0f);
         private readonly List<Storyboard> _jellyfishAnimations = new List<Storyboard>();
+        private bool _fishesSubscribed;
         
         private readonly float[] _scales = { 0.3f, 0.6f, 1f };
 
@@ -47,12 +48,14 @@ namespace letters.Scripts.Pages.ShipWreck
             {
                 StartCoroutine(CreateFish(i));
                 int index = i;
-                Fishes[i].AnimationCompleted += (sender, args) =>
-                {
-                    Fishes[index].gameObject.SetActive(true);
-                    StartCoroutine(CreateFish(index));
-                };
+                if (!_fishesSubscribed)
+                    Fishes[i].AnimationCompleted += (sender, args) =>
+                    {
+                        Fishes[index].gameObject.SetActive(true);
+                        StartCoroutine(CreateFish(index));
+                    };
             }
+            _fishesSubscribed = true;
         }
 
         private IEnumerator CreateFish(int index)

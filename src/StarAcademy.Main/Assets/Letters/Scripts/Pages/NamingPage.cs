@@ -60,8 +60,8 @@ namespace letters.Scripts.Pages
             base.InitPage();
             NamingPreloader.OnComplete = Init;
 
-            UIEventListener.Get(NextButton.gameObject).onPress += (go, state) => OnArrowClick(1);
-            UIEventListener.Get(PrevButton.gameObject).onPress += (go, state) => OnArrowClick(-1);
+            UIEventListener.Get(NextButton.gameObject).onPress += (go, state) => { if (state) OnArrowClick(1); };
+            UIEventListener.Get(PrevButton.gameObject).onPress += (go, state) => { if (state) OnArrowClick(-1); };
 
             LettersController.BigLetterAction += () => PlayLetterName(true);
             LettersController.SmallLetterAction += () => PlayLetterName(false);

@@ -45,13 +45,13 @@ namespace letters.Scripts.Pages.Naming
         {
             BigLetterButton.Click += (sender, args) =>
             {
-                if (_animationShift.IsEnabled) return;
+                if (_animationShift != null && _animationShift.IsEnabled) return;
                 OnBigLetterClick();
             };
 
             SmallLetterButton.Click += (sender, args) =>
             {
-                if (_animationShift.IsEnabled) return;
+                if (_animationShift != null && _animationShift.IsEnabled) return;
                 OnSmallLetterClick();
             };
         }

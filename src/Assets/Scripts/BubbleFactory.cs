@@ -26,7 +26,7 @@ namespace letters.Scripts
         private const string BubblesAtlasPath = "Images/Bubbles/BubblesAtlas";
         private const string BubbleSpriteName = "bubbles_";
 
-        private static float _bubleMaxSize = 192f; // Default size, bubble "big"  
+        private static float _bubbleMaxSize = 192f; // Default size, bubble "big"  
 
         private static readonly List<Bubble> Bubbles = new List<Bubble>();
         private static readonly List<AudioClip> AudioClipsBubbles = new List<AudioClip>();
@@ -127,7 +127,7 @@ namespace letters.Scripts
                     {
                         if (!Bubbles[random].AnimationShow)
                         {
-                            float positionY = -_screenSize.y/2 - _bubleMaxSize;
+                            float positionY = -_screenSize.y/2 - _bubbleMaxSize;
                             var startPosition = new Vector3(startPos, positionY, 0f);
 
                             Bubbles[random].gameObject.SetActive(true);
@@ -165,8 +165,8 @@ namespace letters.Scripts
             SetSpriteSize(uiSprite);
             uiSprite.depth = 1;
 
-            if (uiSprite.height > _bubleMaxSize)
-                _bubleMaxSize = uiSprite.height;
+            if (uiSprite.height > _bubbleMaxSize)
+                _bubbleMaxSize = uiSprite.height;
 
             uiSprite.transform.localPosition = position;
 

@@ -91,12 +91,12 @@ namespace letters.Scripts
 
         public void MakeBackgroundMusicLoud()
         {
-            TuneBackroundVolumeTo(0.8f);
+            TuneBackgroundVolumeTo(0.8f);
         }
 
         public void MakeBackgroundMusicQuiet()
         {
-            TuneBackroundVolumeTo(0.1f);
+            TuneBackgroundVolumeTo(0.1f);
         }
 
         public void PlaySound(string soundFileName, float volume, bool isStopAllSounds, bool isLooped)
@@ -123,12 +123,12 @@ namespace letters.Scripts
             _backgroundMusic.volume = 0.4f;
         }
 
-        private void TuneBackroundVolumeTo(float targetValue)
+        private void TuneBackgroundVolumeTo(float targetValue)
         {
-            TuneBackroundVolumeTo(targetValue, TimeSpan.FromSeconds(0.75));
+            TuneBackgroundVolumeTo(targetValue, TimeSpan.FromSeconds(0.75));
         }
 
-        private void TuneBackroundVolumeTo(float targetValue, TimeSpan duration)
+        private void TuneBackgroundVolumeTo(float targetValue, TimeSpan duration)
         {
             if (_backgroundMusic == null)
             {

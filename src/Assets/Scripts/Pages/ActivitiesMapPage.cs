@@ -58,7 +58,7 @@ namespace letters.Scripts.Pages
         {
             base.OnNavigatedToCompleted();
 
-            CheckOpenActivitis();
+            CheckOpenActivities();
             InitTapHint();
             SetLines();
         }
@@ -79,7 +79,7 @@ namespace letters.Scripts.Pages
             }
         }
 
-        private void CheckOpenActivitis()
+        private void CheckOpenActivities()
         {
             if (_optionsProvider.GetlettersSetProgress(_optionsProvider.CurrentLettersSet))
             {

@@ -26,13 +26,13 @@ namespace letters.Scripts.Pages
         public ProgressBar ProgressBar;
         public TapHandHint TapHint;
 
-        private readonly List<string> _quetions = new List<string>();
+        private readonly List<string> _questions = new List<string>();
 
         private Action _playTask;
 
         private int _indexCorrect;
-        private int _quetionIndex;
-        private int _indexInCorrect;
+        private int _questionIndex;
+        private int _indexIncorrect;
         private int _indexIncorrectSound;
         private int _currentIntroSound;
 
@@ -94,7 +94,7 @@ namespace letters.Scripts.Pages
             _correctBallsCounter = _indexTask * 2;
 
             MediaPlayer.PlayUnderwaterSound();
-            _indexCorrect = _indexInCorrect = 0;
+            _indexCorrect = _indexIncorrect = 0;
             LoadBackground();
         }
 
@@ -209,7 +209,7 @@ namespace letters.Scripts.Pages
                 }
                 else
                 {
-                    NewQuetion();
+                    NewQuestion();
                 }
                 
                 Dolphin.Yes(showTrick);
@@ -218,7 +218,7 @@ namespace letters.Scripts.Pages
             else
             {
                 PlayIncorrect();
-                Dolphin.No(NewQuetion(true));
+                Dolphin.No(NewQuestion(true));
                 BallController.Init(ball, false);
             }
         }
@@ -237,7 +237,7 @@ namespace letters.Scripts.Pages
 
         private List<string> GenerateLetters()
         {
-            _quetions.Clear();
+            _questions.Clear();
 
             var letters = ActiveLetters.GetLettersList(OptionsProvider.CurrentLettersSet);
             var amount = (BallController.Balls.Count + 1)/2;
@@ -255,7 +255,7 @@ namespace letters.Scripts.Pages
                 randomList.Add(OptionsProvider.IsBabyMode ? letters[index].ToString().ToUpper() : letters[index].ToString());
                 randomList.Add(letters[index].ToString().ToUpper());
             }
-            _quetions.AddRange(randomList);
+            _questions.AddRange(randomList);
 
             var letter = Random.Range(0, 2) == 0 && !OptionsProvider.IsBabyMode
                              ? letters[amount - 1].ToString()
@@ -274,7 +274,7 @@ namespace letters.Scripts.Pages
                 StopCoroutine(_playTaskCoroutine);
             }
             _indexCorrect++;
-            return _indexCorrect == 2 || _quetions.Count == 0;
+            return _indexCorrect == 2 || _questions.Count == 0;
         }
 
         private void ShowNewTask()
@@ -283,14 +283,14 @@ namespace letters.Scripts.Pages
             {
                 _indexCorrect = 0;
             }
-            _indexInCorrect = 0;
+            _indexIncorrect = 0;
             _animationLocked = false;
             var list = GenerateLetters();
             for (var index = 0; index < BallController.Balls.Count; index++)
             {
                 BallController.Balls[index].Init(list[index]);
             }
-            NewQuetion();
+            NewQuestion();
         }
 
         private bool CheckLetter(string letter)
@@ -302,13 +302,13 @@ namespace letters.Scripts.Pages
                 MediaPlayer.PlaySound("BigLetters/" + CheckPrefix(letter.ToLower()), false);
             }
 
-            for (var index = 0; index < _quetions.Count; index++)
+            for (var index = 0; index < _questions.Count; index++)
             {
-                if (_quetions[index] != letter)
+                if (_questions[index] != letter)
                 {
                     continue;
                 }
-                _quetions.RemoveAt(index);
+                _questions.RemoveAt(index);
                 break;
             }
             return correctLetter;
@@ -322,22 +322,22 @@ namespace letters.Scripts.Pages
             }
         }
 
-        private bool NewQuetion(bool incorrect = false)
+        private bool NewQuestion(bool incorrect = false)
         {
             if (incorrect)
             {
-                _indexInCorrect++;
-                if (_indexInCorrect == 2 || _quetions.Count == 0)
+                _indexIncorrect++;
+                if (_indexIncorrect == 2 || _questions.Count == 0)
                 {
-                    _indexInCorrect = 0;
+                    _indexIncorrect = 0;
                     return false;
                 }
                 _playTask();
             }
             else
             {
-                _quetionIndex = Random.Range(0, _quetions.Count);
-                _letter = _quetions[_quetionIndex];
+                _questionIndex = Random.Range(0, _questions.Count);
+                _letter = _questions[_questionIndex];
 
                 _playTask();
             }

@@ -40,9 +40,9 @@ namespace letters.Scripts.Pages
         private char _letter;
         private int _indexTask;
         private int _lastLayer;
-        private int _indefOfActiveTouch;
+        private int _indexOfActiveTouch;
         private float _scaleCoeff;
-        private Vector2 _drugAndDropDelta;
+        private Vector2 _dragAndDropDelta;
         private LetterPiece _activePiece;
         private RepeatHint _pieceHint;
         private RepeatHint _nextButtonHint;
@@ -127,7 +127,7 @@ namespace letters.Scripts.Pages
 
             ContainerParts.SetActive(true);
             GenerateParts();
-            StartCoroutine(WaiteBeforeTask());
+            StartCoroutine(WaitBeforeTask());
             InitDragHint(TimeSpan.FromSeconds(2));
         }
 
@@ -237,15 +237,15 @@ namespace letters.Scripts.Pages
                         StopDragHint();
                         SetButtonsVisible(false);
                         _activePiece = touchedPiece;
-                        _indefOfActiveTouch = pointer.Id;
-                        _drugAndDropDelta = (Vector2)touchedPiece.transform.localPosition - scaledCentredPosition;
+                        _indexOfActiveTouch = pointer.Id;
+                        _dragAndDropDelta = (Vector2)touchedPiece.transform.localPosition - scaledCentredPosition;
                         UpPiece(_activePiece);
                     }
                 }
             }
             else
             {
-                var activePointer = pointers.FirstOrDefault(p => p.Id == _indefOfActiveTouch);
+                var activePointer = pointers.FirstOrDefault(p => p.Id == _indexOfActiveTouch);
 
                 if (activePointer == null)
                 {
@@ -259,7 +259,7 @@ namespace letters.Scripts.Pages
                     return;
                 }
 
-                _activePiece.MoveTo(GetScaledCentredPosition(activePointer) + _drugAndDropDelta, _scaleCoeff);
+                _activePiece.MoveTo(GetScaledCentredPosition(activePointer) + _dragAndDropDelta, _scaleCoeff);
 
                 if (_activePiece.IsNearlyToTargetPosition(
                     _activePiece.transform.localPosition, _activePiece.TargetPosition))
@@ -298,7 +298,7 @@ namespace letters.Scripts.Pages
             return ((Vector2)pointer.Position - Stretch.ScreenSize*0.5f) / _scaleCoeff;
         }
 
-        private IEnumerator WaiteBeforeTask()
+        private IEnumerator WaitBeforeTask()
         {
             yield return new WaitForSeconds(1);
             MediaPlayer.PlaySound("Acts/Forming/build_letters", false);
@@ -359,7 +359,7 @@ namespace letters.Scripts.Pages
             InitDragHint(TimeSpan.FromSeconds(7));
         }
 
-        private bool CreatePart(int numberParts, Vector2 destanationPoint)
+        private bool CreatePart(int numberParts, Vector2 destinationPoint)
         {
             var position = SetPositions(numberParts - 1);
             var tmp = EntryPointBase.ResourcesLoader.Load<GameObject>("Images/Forming/Parts/" + _letter + "_part" + numberParts).GetComponent<UITexture>();
@@ -382,7 +382,7 @@ namespace letters.Scripts.Pages
                 initPiece.transform.localPosition = position;
                 initPiece.transform.localScale = Vector3.one;
                 letterPiece.View = initPiece;
-                letterPiece.TargetPosition = destanationPoint;
+                letterPiece.TargetPosition = destinationPoint;
                 Pieces.Add(letterPiece);
                 initPiece.depth = _lastLayer;
             }

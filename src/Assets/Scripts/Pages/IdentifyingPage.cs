@@ -34,7 +34,7 @@ namespace letters.Scripts.Pages
         private readonly List<GameObject> _answer;
         private readonly List<UILabel> _labelList;
 
-        private readonly List<Vector3> _сontainerLettersPosition;
+        private readonly List<Vector3> _containerLettersPosition;
         private int _letterSetCounter;
         private int _progressBarCounter;
         private RepeatHint _repeatHint;
@@ -55,7 +55,7 @@ namespace letters.Scripts.Pages
             _letters = new List<char>();
             _answer = new List<GameObject>();
             _labelList = new List<UILabel>();
-            _сontainerLettersPosition = new List<Vector3>
+            _containerLettersPosition = new List<Vector3>
             {
                 new Vector3(-220, -185),
                 new Vector3(-410, -150)
@@ -226,7 +226,7 @@ namespace letters.Scripts.Pages
         {
             Animations.LoadCat(_wordDirection);
             Animations.AnimationLettersCompleted = false;
-            var posCont = _сontainerLettersPosition[Animations.ShellImage - 1];
+            var posCont = _containerLettersPosition[Animations.ShellImage - 1];
             Animations.ContainerLetters.transform.localPosition = _wordDirection == 1 ? new Vector3(-posCont.x, posCont.y) : posCont;
             _wordDirection *= -1;
             Animations.ContainerElement.transform.localPosition = new Vector3(_wordDirection * Screen.width, 0, 0);

@@ -56,7 +56,7 @@ namespace letters.Scripts.Pages
 
 		private global::letters.Scripts.Pages.LowerCase.Timber _activeTimber;
 
-		private int _indefOfActiveTouch;
+		private int _indexOfActiveTouch;
 
 		private UnityEngine.Camera _camera;
 
@@ -71,8 +71,7 @@ namespace letters.Scripts.Pages
 			this.RaftAnimation.WaiteNewLevel += new System.Action(() => this.StartCoroutine(this.WaiteNewLevel()));
 			this.Cat.MoveDownRaft += new System.Action(() => this.RaftAnimation.MoveDown());
 			this.Cat.Complete += new System.Action(() => {
-				letters.Scripts.Pages.LowerCasePage lowerCasePage = this;
-				lowerCasePage._indexTask = lowerCasePage._indexTask + 1;
+				this._indexTask = this._indexTask + 1;
 				if (!this.IsSetFinished)
 				{
 					((Application)global::Assets.FenvilorLib.Unity3D.Application.EntryPointBase.Current).AppOptions.LowerCaseProgress = this._indexTask;
@@ -119,7 +118,7 @@ namespace letters.Scripts.Pages
 				this.ProgressBar.ItemsCount = 0;
 				this.ProgressBar.DestroyProgress();
 			}
-			this.StartCoroutine(this.WaiteBeforeTask());
+			this.StartCoroutine(this.WaitBeforeTask());
 			this.InitDragHint(System.TimeSpan.FromSeconds(2));
 		}
 
@@ -187,10 +186,10 @@ namespace letters.Scripts.Pages
 				where p.Action == PointerActionEnum.Down || p.Action == PointerActionEnum.Move
 				select p)
 				{
-					UnityEngine.Vector3 vector31 = this._camera.ScreenToWorldPoint(pointer.Position);
+					UnityEngine.Vector3 worldPoint = this._camera.ScreenToWorldPoint(pointer.Position);
 	
-                    letters.Scripts.Pages.LowerCase.Timber timber1 = this._logsList.Find((letters.Scripts.Pages.LowerCase.Timber a) => a.IsSnapped == false && a.Collider == UnityEngine.Physics2D.OverlapPoint(vector31));
-					if (timber1 == null)
+                    letters.Scripts.Pages.LowerCase.Timber touchedTimber = this._logsList.Find((letters.Scripts.Pages.LowerCase.Timber a) => a.IsSnapped == false && a.Collider == UnityEngine.Physics2D.OverlapPoint(worldPoint));
+					if (touchedTimber == null)
 					{
 						continue;
 					}
@@ -208,34 +207,34 @@ namespace letters.Scripts.Pages
 					{
 						this.StopDragHint();
 					}
-					if (timber1.Movable)
+					if (touchedTimber.Movable)
 					{
-						this._activeTimber = timber1;
-						this._indefOfActiveTouch = pointer.Id;
+						this._activeTimber = touchedTimber;
+						this._indexOfActiveTouch = pointer.Id;
 						this._activeTimber.StartAnimation(false);
 					}
 				}
 			}
 			else
 			{
-                Pointer pointer2 = pointers.FirstOrDefault(p => p.Id == this._indefOfActiveTouch);
-				if (pointer2 == null)
+                Pointer activePointer = pointers.FirstOrDefault(p => p.Id == this._indexOfActiveTouch);
+				if (activePointer == null)
 				{
 					return;
 				}
-				if (pointer2.Action == PointerActionEnum.Up)
+				if (activePointer.Action == PointerActionEnum.Up)
 				{
 					CheckTimber();
 				}
 				else
 				{
-					UnityEngine.Vector3 vector33 = this._camera.ScreenToWorldPoint(pointer2.Position);
-					this._activeTimber.transform.position = vector33;
+					UnityEngine.Vector3 worldPoint = this._camera.ScreenToWorldPoint(activePointer.Position);
+					this._activeTimber.transform.position = worldPoint;
 				}
 			}
 		}
 
-		private System.Collections.IEnumerator WaiteBeforeTask()
+		private System.Collections.IEnumerator WaitBeforeTask()
 		{
 			yield return new UnityEngine.WaitForSeconds(1f);
             if (!this.OptionsProvider.IsBabyMode)
@@ -266,19 +265,19 @@ namespace letters.Scripts.Pages
 
 		private void DestroyTimbers()
 		{
-			foreach (letters.Scripts.Pages.LowerCase.Timber _logsList in this._logsList)
+			foreach (letters.Scripts.Pages.LowerCase.Timber timber in this._logsList)
 			{
-				UnityEngine.Object.Destroy(_logsList.gameObject);
+				UnityEngine.Object.Destroy(timber.gameObject);
 			}
 			this._logsList.Clear();
 		}
 
 		private void InitTimbersAndRaft()
 		{
-			int _startDepth = this._startDepth;
-			for (int i = 0; i < 5; i++)
+			int depth = this._startDepth;
+			for (int i = 0; i < AmountParts; i++)
 			{
-				this.CreateTimber(i, _startDepth = _startDepth + 2);
+				this.CreateTimber(i, depth = depth + 2);
 				this.RaftController.InitRaft(this.OptionsProvider.IsBabyMode, i, this._logsList[i].Letter);
 			}
 		}
@@ -336,8 +335,8 @@ namespace letters.Scripts.Pages
 
 		private void CheckTimber()
 		{
-		    bool flag = this.OptionsProvider.IsBabyMode ? this.RaftController.CheckAnyPossiblePosition(this._activeTimber.transform.localPosition) : this.RaftController.CheckCorrectPosition(this._activeTimber);
-			if (flag && this.RaftController.CheckPassed(this._activeTimber.transform.localPosition))
+		    bool isCorrectPosition = this.OptionsProvider.IsBabyMode ? this.RaftController.CheckAnyPossiblePosition(this._activeTimber.transform.localPosition) : this.RaftController.CheckCorrectPosition(this._activeTimber);
+			if (isCorrectPosition && this.RaftController.CheckPassed(this._activeTimber.transform.localPosition))
 			{
 				if (!this.OptionsProvider.IsBabyMode)
 				{
@@ -354,7 +353,7 @@ namespace letters.Scripts.Pages
 				}
 				this.MediaPlayer.PlaySound("Acts/LowerCase/timber_install", false);
 				this._completeTimbers++;
-				if (this._completeTimbers >= 5)
+				if (this._completeTimbers >= AmountParts)
 				{
 					this.RaftCollected();
 				}

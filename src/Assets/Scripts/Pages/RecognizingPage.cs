@@ -20,7 +20,7 @@ namespace letters.Scripts.Pages
 {
     public class RecognizingPage : LettersGamePageBase
     {
-        private const float BottonUnderwaterY     = -500;
+        private const float BottomUnderwaterY     = -500;
         private const float DurationBubbleGenerate = 700;
         private const int   AmountCorrectSounds    = 24;
 
@@ -57,7 +57,7 @@ namespace letters.Scripts.Pages
         private          GameObject         _catchingFish;
         private          Storyboard         _hookAnimation;
         private          Vector3            _hookStartPosition;
-        private          Vector3            _hookEndtPosition;
+        private          Vector3            _hookEndPosition;
         private          BoxCollider        _hookCollider;
         private          int                _amountFishesPrize    = 3;
         private          int                _indexFishesPrize;
@@ -72,7 +72,7 @@ namespace letters.Scripts.Pages
         private          Texture2D          _fishGreen;
         private          Texture2D          _fishGray;
 
-        private int _amountCorrectAnswerCicle;
+        private int _amountCorrectAnswerCycle;
         private int _progressBarCounter;
         private bool _lockCatchFishAudio;
 
@@ -110,9 +110,9 @@ namespace letters.Scripts.Pages
 
             ContainerStatistic.transform.localPosition = new Vector2(-Screen.width / 2f, Screen.height / 2f);
 
-            _amountCorrectAnswerCicle = ActiveLetters.GetLettersList(OptionsProvider.CurrentLettersSet).Count;
+            _amountCorrectAnswerCycle = ActiveLetters.GetLettersList(OptionsProvider.CurrentLettersSet).Count;
 
-            if(OptionsProvider.RecognizingProgress >= _amountCorrectAnswerCicle)
+            if(OptionsProvider.RecognizingProgress >= _amountCorrectAnswerCycle)
             {
                 OptionsProvider.RecognizingProgress = 0;
             }
@@ -150,7 +150,7 @@ namespace letters.Scripts.Pages
             BoatShift.Init(Preloader.Boat, gameObject);
             BoatShift.BoatAnimationCompleted += StartLevel;
 
-            StartCoroutine(WaiteBeforeTask());
+            StartCoroutine(WaitBeforeTask());
 
             Background.mainTexture = EntryPointBase.ResourcesLoader.Load<Texture>("Images/BG/activity_3_back");
             Background.depth       = 0;
@@ -259,7 +259,7 @@ namespace letters.Scripts.Pages
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
 
-        private IEnumerator WaiteBeforeTask()
+        private IEnumerator WaitBeforeTask()
         {
             yield return new WaitForSeconds(1);
 
@@ -319,7 +319,7 @@ namespace letters.Scripts.Pages
             CatchButton.gameObject.SetActive(true);
 
 
-            ProgressBar.ItemsCount = _amountCorrectAnswerCicle;
+            ProgressBar.ItemsCount = _amountCorrectAnswerCycle;
             ProgressBar.DrawProgressItems();
 
             if (!IsSetFinished)
@@ -356,8 +356,8 @@ namespace letters.Scripts.Pages
             {
                 _showPrizeActive = false;
 
-                _hookStartPosition = new Vector3(0, BottonUnderwaterY);
-                _hookEndtPosition = new Vector3(0, 1228.8f);
+                _hookStartPosition = new Vector3(0, BottomUnderwaterY);
+                _hookEndPosition = new Vector3(0, 1228.8f);
 
                 _hookCollider = Hook.GetComponent<BoxCollider>();
                 _hookCollider.enabled = false;
@@ -365,10 +365,10 @@ namespace letters.Scripts.Pages
 
             GenerateQuestion();
 
-            StartCoroutine(WaitePlaySound());
+            StartCoroutine(WaitPlaySound());
         }
 
-        private IEnumerator WaitePlaySound()
+        private IEnumerator WaitPlaySound()
         {
             yield return new WaitForSeconds(1);
 
@@ -377,7 +377,7 @@ namespace letters.Scripts.Pages
 
         private void StartPlay()
         {
-            FishesFactory.Init(_letters, _question, new Vector2(2048, 1536), BottonUnderwaterY);
+            FishesFactory.Init(_letters, _question, new Vector2(2048, 1536), BottomUnderwaterY);
 
             var time = TimeSpan.FromMilliseconds(2400);
 
@@ -447,7 +447,7 @@ namespace letters.Scripts.Pages
 
             _fish.Skeleton.timeScale = 3f;
 
-            HookShift(_hookCollider.gameObject.transform.localPosition.y, _hookEndtPosition.y, time, () => { _fish.Skeleton.timeScale = 1f; });
+            HookShift(_hookCollider.gameObject.transform.localPosition.y, _hookEndPosition.y, time, () => { _fish.Skeleton.timeScale = 1f; });
 
             CorrectFish();
         }
@@ -468,7 +468,7 @@ namespace letters.Scripts.Pages
                 _hookOutScene         = true;
 
                 var time = TimeSpan.FromMilliseconds(2000);
-                HookShift(_hookStartPosition.y, _hookEndtPosition.y, time);
+                HookShift(_hookStartPosition.y, _hookEndPosition.y, time);
             }
         }
 
@@ -567,7 +567,7 @@ namespace letters.Scripts.Pages
                         uiTexture.enabled = false;
                     }
 
-                    if (_indexCorrectAnswer >= _amountCorrectAnswerCicle)
+                    if (_indexCorrectAnswer >= _amountCorrectAnswerCycle)
                     {
                         _indexCorrectAnswer = 0;
 
@@ -638,7 +638,7 @@ namespace letters.Scripts.Pages
 
                 if(!IsSetFinished)
                 {
-                    ProgressBar.FillProgress((float)_progressBarCounter / (_amountCorrectAnswerCicle * 3), true);
+                    ProgressBar.FillProgress((float)_progressBarCounter / (_amountCorrectAnswerCycle * 3), true);
                 }
 
                 if(_indexFishesPrize == _amountFishesPrize)

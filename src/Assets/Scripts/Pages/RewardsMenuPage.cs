@@ -96,7 +96,7 @@ namespace letters.Scripts.Pages
                 }
                 if (!string.IsNullOrEmpty(soundName))
                 {
-                    StartCoroutine(WaiteSpeak(soundName));
+                    StartCoroutine(WaitSpeak(soundName));
                 }
             }
             ShipAnimation();
@@ -128,9 +128,9 @@ namespace letters.Scripts.Pages
             }
         }
 
-        void CatSpeak(double soundLenght)
+        void CatSpeak(double soundLength)
         {
-            StartCoroutine(StartSpeak((float)soundLenght));
+            StartCoroutine(StartSpeak((float)soundLength));
         }
 
         IEnumerator StartSpeak(float duration)
@@ -242,7 +242,7 @@ namespace letters.Scripts.Pages
             EntryPointBase.NavigationController.GoBack();
         }
 
-        IEnumerator WaiteSpeak(string soundPier)
+        IEnumerator WaitSpeak(string soundPier)
         {
             yield return new WaitForSeconds(1f);
             CatSpeak(_mediaPlayer.GetSoundDuration(soundPier).Seconds);

@@ -62,7 +62,7 @@ namespace letters.Scripts.Pages
 
         private RewardPart _currentPart;
         private Camera _camera;
-        private int _activPointerId;
+        private int _activePointerId;
         private float _scaleCoeff;
         private Vector2 _delta;
         private bool _partFound;
@@ -152,7 +152,7 @@ namespace letters.Scripts.Pages
                     if (_currentPart.BoxCollider.bounds.Contains(transformedPointerPosition))
                     {
                         _delta = (Vector2)_currentPart.transform.localPosition - pointerPosition;
-                        _activPointerId = pointer.Id;
+                        _activePointerId = pointer.Id;
                         _partFound = true;
                         _currentPart.OnPressDown();
                         StopDragHint();
@@ -161,7 +161,7 @@ namespace letters.Scripts.Pages
             }
             else
             {
-                Pointer targetPointer = pointers.FirstOrDefault(a => a.Id == _activPointerId);
+                Pointer targetPointer = pointers.FirstOrDefault(a => a.Id == _activePointerId);
                 if (targetPointer == null) return;
                 if (targetPointer.Action == PointerActionEnum.Up)
                 {
@@ -294,7 +294,7 @@ namespace letters.Scripts.Pages
                 _indexPrefab++;
                 _optionsProvider.ShipTypeIndex = _indexPrefab;
                 _indexPart = 0;
-                StartCoroutine(WaiteAnimationShip());
+                StartCoroutine(WaitAnimationShip());
             }
             else
             {
@@ -304,7 +304,7 @@ namespace letters.Scripts.Pages
             _optionsProvider.SaveShipProgress(_optionsProvider.CurrentLettersSet, _indexPart);
         }
 
-        private IEnumerator WaiteAnimationShip()
+        private IEnumerator WaitAnimationShip()
         {
             yield return new WaitForSeconds(2);
             ShipActivity.SetActive(false);
@@ -495,7 +495,7 @@ namespace letters.Scripts.Pages
                 _mediaPlayer.PlaySound(sound, true, false);
                 if (typeSound == "a")
                 {
-                    StartCoroutine(WaiteCrane(0));
+                    StartCoroutine(WaitCrane(0));
                 }
             }
         }
@@ -507,7 +507,7 @@ namespace letters.Scripts.Pages
             _mediaPlayer.PlaySound(sound, false);
         }
 
-        private IEnumerator WaiteCrane(float duration)
+        private IEnumerator WaitCrane(float duration)
         {
             yield return new WaitForSeconds(duration);
             AnimationPartAndCrane();

@@ -42,7 +42,7 @@ namespace letters.Scripts.Pages
 		private int _indexTask;
 
 		private int _activeLetterIndex;
-		private int _startLeterIndex;
+		private int _startLetterIndex;
 
 		private int _indexOfActiveTouch;
 		private Coin _activeCoin;
@@ -50,7 +50,7 @@ namespace letters.Scripts.Pages
 		private List<char> _lettersList = new List<char>();
 
 		private float _scaleCoeff;
-		private Vector2 _drugAndDropDelta;
+		private Vector2 _dragAndDropDelta;
 		private bool _allCoinsFound;
 
 		public override void OnNavigatedTo(object arg)
@@ -142,7 +142,7 @@ namespace letters.Scripts.Pages
 			            {
 			                _activeCoin = coin;
 			                FlashController.ManipulateEnable = false;
-			                _drugAndDropDelta = (Vector2)coin.transform.localPosition - position;
+			                _dragAndDropDelta = (Vector2)coin.transform.localPosition - position;
 
 			                MediaPlayer.PlaySound("Acts/ShipWreck/coinGrab");
 			                _activeCoin.Up();
@@ -165,7 +165,7 @@ namespace letters.Scripts.Pages
 				FlashController.ManipulateEnable = true;
 				if (TrunkController.IsNearly(_activeCoin.transform) && !_allCoinsFound)
 				{
-					if (_lettersList[_activeLetterIndex + _startLeterIndex].ToString().ToUpper() == _activeCoin.View.spriteName ||
+					if (_lettersList[_activeLetterIndex + _startLetterIndex].ToString().ToUpper() == _activeCoin.View.spriteName ||
 						OptionsProvider.IsBabyMode)
 					{
 						FlashController.ManipulateEnable = true;
@@ -190,7 +190,7 @@ namespace letters.Scripts.Pages
                 return;
             }
 
-			_activeCoin.MoveTo(GetScaledCentredPosition(activePointer) + _drugAndDropDelta, _scaleCoeff);
+			_activeCoin.MoveTo(GetScaledCentredPosition(activePointer) + _dragAndDropDelta, _scaleCoeff);
 		}
 
 		private Vector2 GetScaledCentredPosition(Pointer pointer)
@@ -212,7 +212,7 @@ namespace letters.Scripts.Pages
 			}
 
 			TrunkController.SetTrunkSprite(1);
-			_startLeterIndex = 0;
+			_startLetterIndex = 0;
 			InitCoins();
 
 			if (_helpSoundIndex == -1)
@@ -234,7 +234,7 @@ namespace letters.Scripts.Pages
 			for (int i = 0; i < IndexForShow; i++)
 			{
 				var t = coinsPositionList[i];
-				Coins[i].View.spriteName = _lettersList[i + _startLeterIndex].ToString().ToUpper();
+				Coins[i].View.spriteName = _lettersList[i + _startLetterIndex].ToString().ToUpper();
 				Coins[i].gameObject.SetActive(true);
 				Coins[i].transform.localPosition = t.localPosition;
 
@@ -383,7 +383,7 @@ namespace letters.Scripts.Pages
 
 		private string GetLetter()
 		{
-			var c = _lettersList[_activeLetterIndex + _startLeterIndex];
+			var c = _lettersList[_activeLetterIndex + _startLetterIndex];
 			return "BigLetters/" + CheckPrefix(c.ToString());
 		}
 	}

@@ -53,9 +53,9 @@ namespace letters.Scripts.Pages.Dolphin
             SetWaterAnimation("water_yes", false);
         }
 
-        public void No(bool isNewQuetion)
+        public void No(bool isNewQuestion)
         {
-            if (isNewQuetion)
+            if (isNewQuestion)
             {
                 SetAnimation("no", false, Idle);
                 SetWaterAnimation("water_idle", false);
@@ -106,7 +106,7 @@ namespace letters.Scripts.Pages.Dolphin
         {
             SetAnimation("sail_away", false, Dive);
             SetWaterAnimation("water_sail_away", false);
-            StartCoroutine(StartWithDalay(3,
+            StartCoroutine(StartWithDelay(3,
                 () =>
                 {
                     if (OnNewTask != null)
@@ -121,7 +121,7 @@ namespace letters.Scripts.Pages.Dolphin
             _mediaPlayer.PlaySound("Acts/Dolphin/Effects/dolphin_jumps_out_from_water");
             SetAnimation("trick", false, Dive);
             SetWaterAnimation("water_trick", false);
-            StartCoroutine(StartWithDalay(2,
+            StartCoroutine(StartWithDelay(2,
                 () =>
                 {
                     if (OnNewTask != null)
@@ -131,7 +131,7 @@ namespace letters.Scripts.Pages.Dolphin
                 }));
         }
 
-        private IEnumerator StartWithDalay(float delay, Action action)
+        private IEnumerator StartWithDelay(float delay, Action action)
         {
             yield return new WaitForSeconds(delay);
             action();

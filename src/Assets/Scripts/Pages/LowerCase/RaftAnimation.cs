@@ -12,9 +12,9 @@ namespace letters.Scripts.Pages.LowerCase
 
         public Action WaiteNewLevel;
         private Storyboard _animation;
-        private readonly TimeSpan _raftMoveXduration = TimeSpan.FromMilliseconds(420);
+        private readonly TimeSpan _raftMoveDownDuration = TimeSpan.FromMilliseconds(420);
 
-        private readonly TimeSpan _raftMoveYduration = TimeSpan.FromMilliseconds(4500);
+        private readonly TimeSpan _raftMoveDuration = TimeSpan.FromMilliseconds(4500);
 
         private readonly Vector2 _startPosition = new Vector2(-352, -235);
         private readonly Vector2 _endPosition = new Vector2(2100, -277);
@@ -38,7 +38,7 @@ namespace letters.Scripts.Pages.LowerCase
             {
                 RepeatForever = false,
                 AutoReverse = false,
-                Duration = _raftMoveYduration,
+                Duration = _raftMoveDuration,
                 From = _startPosition + new Vector2(0, -70),
                 To = _endPosition + new Vector2(0, -70),
                 EasingFunction = new CubicEase
@@ -69,7 +69,7 @@ namespace letters.Scripts.Pages.LowerCase
             {
                 RepeatForever = false,
                 AutoReverse = false,
-                Duration = _raftMoveXduration,
+                Duration = _raftMoveDownDuration,
                 From = Container.transform.localPosition,
                 To = Container.transform.localPosition + new Vector3(0, -70, 0),
                 EasingFunction = new CubicEase

@@ -24,13 +24,13 @@ namespace letters.Scripts.Pages.LowerCase
 
 		public RaftController()
 		{
-			List<UnityEngine.Vector2> list = new List<UnityEngine.Vector2>();
-			list.Add(new UnityEngine.Vector2(-815f, -250f));
-			list.Add(new UnityEngine.Vector2(-665f, -250f));
-			list.Add(new UnityEngine.Vector2(-515f, -250f));
-			list.Add(new UnityEngine.Vector2(-370f, -250f));
-			list.Add(new UnityEngine.Vector2(-225f, -250f));
-			this._correctPositions = list;
+			List<UnityEngine.Vector2> correctPositions = new List<UnityEngine.Vector2>();
+			correctPositions.Add(new UnityEngine.Vector2(-815f, -250f));
+			correctPositions.Add(new UnityEngine.Vector2(-665f, -250f));
+			correctPositions.Add(new UnityEngine.Vector2(-515f, -250f));
+			correctPositions.Add(new UnityEngine.Vector2(-370f, -250f));
+			correctPositions.Add(new UnityEngine.Vector2(-225f, -250f));
+			this._correctPositions = correctPositions;
 			this.Passed = new bool[] {
 				false,
 				false,
@@ -49,23 +49,23 @@ namespace letters.Scripts.Pages.LowerCase
 
 		public void InitRaft(bool isBabyMode, int index, string letter)
 		{
-			NGUI.Scripts.UI.UISprite uISprite = this.BottomLettersSprites[index];
-			NGUI.Scripts.UI.UISprite uISprite1 = this.TopLettersSprites[index];
+			NGUI.Scripts.UI.UISprite bottomSprite = this.BottomLettersSprites[index];
+			NGUI.Scripts.UI.UISprite topSprite = this.TopLettersSprites[index];
 			if (!isBabyMode)
 			{
-				uISprite.enabled = true;
-				uISprite1.enabled = true;
-				uISprite.spriteName = letter + "_small";
-				uISprite.color = new UnityEngine.Color32((byte)255, (byte)255, (byte)255, (byte)255);
-				uISprite.depth = -24;
-				uISprite1.spriteName = letter + "_small";
-				uISprite1.color = new UnityEngine.Color32((byte)255, (byte)255, (byte)255, (byte)255);
-				uISprite1.depth = -24;
+				bottomSprite.enabled = true;
+				topSprite.enabled = true;
+				bottomSprite.spriteName = letter + "_small";
+				bottomSprite.color = new UnityEngine.Color32(255, 255, 255, 255);
+				bottomSprite.depth = -24;
+				topSprite.spriteName = letter + "_small";
+				topSprite.color = new UnityEngine.Color32(255, 255, 255, 255);
+				topSprite.depth = -24;
 			}
 			else
 			{
-				uISprite.enabled = false;
-				uISprite1.enabled = false;
+				bottomSprite.enabled = false;
+				topSprite.enabled = false;
 			}
 		}
 
@@ -73,31 +73,31 @@ namespace letters.Scripts.Pages.LowerCase
 		{
 			if (!isBabyMode)
 			{
-				int num = 0;
-				while (num < this._correctPositions.Count)
+				int i = 0;
+				while (i < this._correctPositions.Count)
 				{
-					if (this.TopLettersSprites[num].spriteName[0].ToString() != letter || this.Passed[num])
+					if (this.TopLettersSprites[i].spriteName[0].ToString() != letter || this.Passed[i])
 					{
-						num++;
+						i++;
 					}
 					else
 					{
-						return this._correctPositions[num];
+						return this._correctPositions[i];
 					}
 				}
 			}
 			else
 			{
-				int num1 = 0;
-				while (num1 < this._correctPositions.Count)
+				int i = 0;
+				while (i < this._correctPositions.Count)
 				{
-					if (this.Passed[num1])
+					if (this.Passed[i])
 					{
-						num1++;
+						i++;
 					}
 					else
 					{
-						return this._correctPositions[num1];
+						return this._correctPositions[i];
 					}
 				}
 			}
@@ -127,19 +127,19 @@ namespace letters.Scripts.Pages.LowerCase
 
 		public void SetAnyPosition(letters.Scripts.Pages.LowerCase.Timber timber)
 		{
-			UnityEngine.Vector3 vector3 = timber.transform.localPosition;
-		    Vector2 vector2 = this._correctPositions.Find((UnityEngine.Vector2 a) => RaftController.IsNearly(vector3, a));
+			UnityEngine.Vector3 timberPosition = timber.transform.localPosition;
+		    Vector2 nearPosition = this._correctPositions.Find((UnityEngine.Vector2 a) => RaftController.IsNearly(timberPosition, a));
 
-            int num = this._correctPositions.IndexOf(vector2);
-			timber.transform.localPosition = vector2;
-			timber.SetDepth(this._beamDepth[num] - 1);
-			this.Passed[num] = true;
+            int positionIndex = this._correctPositions.IndexOf(nearPosition);
+			timber.transform.localPosition = nearPosition;
+			timber.SetDepth(this._beamDepth[positionIndex] - 1);
+			this.Passed[positionIndex] = true;
 			timber.IsSnapped = true;
 		}
 
 		public void ClearRaft()
 		{
-			for (int i = 0; i < (int)this.Passed.Length; i++)
+			for (int i = 0; i < this.Passed.Length; i++)
 			{
 				this.Passed[i] = false;
 			}
@@ -152,15 +152,15 @@ namespace letters.Scripts.Pages.LowerCase
 
 		private static bool IsNearly(UnityEngine.Vector2 position, UnityEngine.Vector2 correctPosition)
 		{
-			return (position.x <= correctPosition.x - 80f || position.x >= correctPosition.x + 80f || position.y <= correctPosition.y - 80f ? false : !(position.y >= correctPosition.y + 80f));
+			return (position.x <= correctPosition.x - Near || position.x >= correctPosition.x + Near || position.y <= correctPosition.y - Near ? false : !(position.y >= correctPosition.y + Near));
 		}
 
 		public bool CheckPassed(UnityEngine.Vector2 position)
 		{
-		    Vector2 vector2 = this._correctPositions.Find((UnityEngine.Vector2 a) => RaftController.IsNearly(position, a));
+		    Vector2 nearPosition = this._correctPositions.Find((UnityEngine.Vector2 a) => RaftController.IsNearly(position, a));
 
-            int num = this._correctPositions.IndexOf(vector2);
-			return !this.Passed[num];
+            int positionIndex = this._correctPositions.IndexOf(nearPosition);
+			return !this.Passed[positionIndex];
 		}
 
 		private string GetLetter(int index)

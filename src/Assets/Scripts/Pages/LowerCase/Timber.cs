@@ -43,10 +43,8 @@ namespace letters.Scripts.Pages.LowerCase
 			this.Letter = label;
 			base.transform.parent = parent;
 			base.transform.localScale = new UnityEngine.Vector3(1.2f, 1.2f);
-			letters.Scripts.Pages.LowerCase.Timber timber = this;
-			UnityEngine.Vector3 vector3 = position;
-			base.transform.localPosition = vector3;
-			timber.StartPosition = vector3;
+			base.transform.localPosition = position;
+			this.StartPosition = position;
 		}
 
 		public void StartAnimation(bool backAnimation)
@@ -64,60 +62,56 @@ namespace letters.Scripts.Pages.LowerCase
 			int depth;
 			if (!backAnimation)
 			{
-				letters.Scripts.Pages.LowerCase.Timber timber = this;
-				depth = timber.View.depth + 15;
-				timber.View.depth = depth;
+				depth = this.View.depth + 15;
+				this.View.depth = depth;
 				this.SetDepth(depth);
 			}
-			string[] strArray = new string[] { "Timber_2", "Timber_3" };
-			List<UnityEngine.Vector3> vector3 = new List<UnityEngine.Vector3>();
-			vector3.Add(new UnityEngine.Vector3(35f, 360f, 20f));
-			vector3.Add(new UnityEngine.Vector3(35f, 360f, 47f));
-			List<UnityEngine.Vector3> vector31 = vector3;
-			List<UnityEngine.Vector2> vector21 = new List<UnityEngine.Vector2>();
-			vector21.Add(new UnityEngine.Vector2(-160f, -70f));
-			vector21.Add(new UnityEngine.Vector2(-110f, -110f));
-			List<UnityEngine.Vector2> vector22 = vector21;
-			vector21 = new List<UnityEngine.Vector2>();
-			vector21.Add(new UnityEngine.Vector2(200f, 85f));
-			vector21.Add(new UnityEngine.Vector2(160f, 160f));
-			List<UnityEngine.Vector2> vector23 = vector21;
-			int[] numArray = new int[] { 512, 399 };
-			int[] numArray1 = new int[] { 280, 391 };
+			string[] spriteNames = new string[] { "Timber_2", "Timber_3" };
+			List<UnityEngine.Vector3> labelAngles = new List<UnityEngine.Vector3>();
+			labelAngles.Add(new UnityEngine.Vector3(35f, 360f, 20f));
+			labelAngles.Add(new UnityEngine.Vector3(35f, 360f, 47f));
+			List<UnityEngine.Vector2> positions = new List<UnityEngine.Vector2>();
+			positions.Add(new UnityEngine.Vector2(-160f, -70f));
+			positions.Add(new UnityEngine.Vector2(-110f, -110f));
+			List<UnityEngine.Vector2> firstLabelPositions = positions;
+			positions = new List<UnityEngine.Vector2>();
+			positions.Add(new UnityEngine.Vector2(200f, 85f));
+			positions.Add(new UnityEngine.Vector2(160f, 160f));
+			List<UnityEngine.Vector2> secondLabelPositions = positions;
+			int[] spriteWidths = new int[] { 512, 399 };
+			int[] spriteHeights = new int[] { 280, 391 };
 			if (backAnimation)
 			{
-				strArray = new string[] { "Timber_2", "Timber_1_2" };
-				vector3 = new List<UnityEngine.Vector3>();
-				vector3.Add(new UnityEngine.Vector3(35f, 360f, 20f));
-				vector3.Add(new UnityEngine.Vector3(35f, 360f, 347f));
-				vector31 = vector3;
-				vector21 = new List<UnityEngine.Vector2>();
-				vector21.Add(new UnityEngine.Vector2(-160f, -70f));
-				vector21.Add(new UnityEngine.Vector2(-200f, 30f));
-				vector22 = vector21;
-				vector21 = new List<UnityEngine.Vector2>();
-				vector21.Add(new UnityEngine.Vector2(200f, 85f));
-				vector21.Add(new UnityEngine.Vector2(160f, -20f));
-				vector23 = vector21;
-				numArray = new int[] { 512, 528 };
-				numArray1 = new int[] { 280, 137 };
+				spriteNames = new string[] { "Timber_2", "Timber_1_2" };
+				labelAngles = new List<UnityEngine.Vector3>();
+				labelAngles.Add(new UnityEngine.Vector3(35f, 360f, 20f));
+				labelAngles.Add(new UnityEngine.Vector3(35f, 360f, 347f));
+				positions = new List<UnityEngine.Vector2>();
+				positions.Add(new UnityEngine.Vector2(-160f, -70f));
+				positions.Add(new UnityEngine.Vector2(-200f, 30f));
+				firstLabelPositions = positions;
+				positions = new List<UnityEngine.Vector2>();
+				positions.Add(new UnityEngine.Vector2(200f, 85f));
+				positions.Add(new UnityEngine.Vector2(160f, -20f));
+				secondLabelPositions = positions;
+				spriteWidths = new int[] { 512, 528 };
+				spriteHeights = new int[] { 280, 137 };
 			}
-			for (int i = 0; i < (int)strArray.Length; i++)
+			for (int i = 0; i < spriteNames.Length; i++)
 			{
 				yield return new UnityEngine.WaitForSeconds(0.07f);
-				this.View.spriteName = strArray[i];
-				this.View.width = numArray[i];
-				this.View.height = numArray1[i];
-				this.Labels[0].transform.eulerAngles = vector31[i];
-				this.Labels[1].transform.eulerAngles = vector31[i];
-				this.Labels[0].transform.localPosition = vector22[i];
-				this.Labels[1].transform.localPosition = vector23[i];
+				this.View.spriteName = spriteNames[i];
+				this.View.width = spriteWidths[i];
+				this.View.height = spriteHeights[i];
+				this.Labels[0].transform.eulerAngles = labelAngles[i];
+				this.Labels[1].transform.eulerAngles = labelAngles[i];
+				this.Labels[0].transform.localPosition = firstLabelPositions[i];
+				this.Labels[1].transform.localPosition = secondLabelPositions[i];
 			}
 			if (backAnimation)
 			{
-				letters.Scripts.Pages.LowerCase.Timber timber1 = this;
-				depth = timber1.View.depth - 15;
-				timber1.View.depth = depth;
+				depth = this.View.depth - 15;
+				this.View.depth = depth;
 				this.SetDepth(depth);
 			}
 			base.StartCoroutine(this.EnableTimberMove());

@@ -15,8 +15,8 @@ namespace letters.Scripts.Pages.LowerCase
 
 		private void Update()
 		{
-			float single = UnityEngine.Time.time * -this.ScrollSpeed;
-			this.Texture.uvRect = new UnityEngine.Rect(single, 0f, 1f, 1f);
+			float offsetX = UnityEngine.Time.time * -this.ScrollSpeed;
+			this.Texture.uvRect = new UnityEngine.Rect(offsetX, 0f, 1f, 1f);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace letters.Scripts.Pages.Naming
         private int _waterIndex;
         private Storyboard _animation;
 
-        private const int AmountSpriteWatter = 8;
+        private const int AmountSpriteWater = 8;
 
         private const double Duration = 300.0;
 
@@ -75,7 +75,7 @@ namespace letters.Scripts.Pages.Naming
             CreateBackground();
 
             StartCoroutine( StartEyesAnimation() );
-            for ( int i = 1; i < AmountSpriteWatter + 1; i++ )
+            for ( int i = 1; i < AmountSpriteWater + 1; i++ )
             {
                 var texture = EntryPointBase.ResourcesLoader.Load<Texture>( "Images/Bg/NamingPreloadWater/activity_1_water_" + i );
                 _waterTextures.Add(texture);
@@ -88,7 +88,7 @@ namespace letters.Scripts.Pages.Naming
         {
             _waterIndex++;
 
-            StartCoroutine( StartWatterAnimation() );
+            StartCoroutine( StartWaterAnimation() );
             if ( _waterIndex > 8 || _waterIndex >= _animationPosition.Count )
             {
                 if ( _animation != null )
@@ -161,7 +161,7 @@ namespace letters.Scripts.Pages.Naming
             }
         }
 
-        private IEnumerator StartWatterAnimation()
+        private IEnumerator StartWaterAnimation()
         {
             yield return new WaitForEndOfFrame();
             if ( _waterIndex >= _waterTextures.Count )

@@ -22,7 +22,7 @@ namespace letters.Scripts.Pages.Recognizing
 
         private Vector2 _screenSize;
         private Vector3 _fishPosition;
-        private float   _bottonUnderwaterY;
+        private float   _bottomUnderwaterY;
         private string  _targetLetter;
         private int     _letterIndex;
         private string  _prevLetter = string.Empty;
@@ -52,11 +52,11 @@ namespace letters.Scripts.Pages.Recognizing
             }
         }
 
-        public void Init(List<string> lettersGameList, string targetLetter, Vector2 screenSize, float bottonUnderwater)
+        public void Init(List<string> lettersGameList, string targetLetter, Vector2 screenSize, float bottomUnderwater)
         {
             _letterIndex = 0;
             _targetLetter = targetLetter;
-            _bottonUnderwaterY = bottonUnderwater;
+            _bottomUnderwaterY = bottomUnderwater;
             _screenSize = screenSize;
 
             _lettersGameList.Clear();
@@ -72,7 +72,7 @@ namespace letters.Scripts.Pages.Recognizing
             GeneratorFishes();
         }
 
-        private void Cathing(GameObject go, string s)
+        private void Catching(GameObject go, string s)
         {
             FishCathing(go, s);
         }
@@ -140,13 +140,13 @@ namespace letters.Scripts.Pages.Recognizing
                 var fishAdd     = Fishes[index];
                 fishAdd.gameObject.SetActive(true);
 
-                var posStart       = new Vector3(_fishPosition.x, _bottonUnderwaterY/3);
-                var posEnd         = new Vector3(-_fishPosition.x, _bottonUnderwaterY / 2);
+                var posStart       = new Vector3(_fishPosition.x, _bottomUnderwaterY/3);
+                var posEnd         = new Vector3(-_fishPosition.x, _bottomUnderwaterY / 2);
                 var label      = _lettersGameList[Random.Range(0, _lettersGameList.Count-1)];
 
-                var chanceCath = Random.Range(2, 3);
+                var chanceCatch = Random.Range(2, 3);
 
-                if(_letterIndex % chanceCath == 0)
+                if(_letterIndex % chanceCatch == 0)
                 {
                     label = _targetLetter;
                 }
@@ -159,7 +159,7 @@ namespace letters.Scripts.Pages.Recognizing
                 fishAdd.transform.eulerAngles = Vector3.zero;
                 fishAdd.gameObject.GetComponent<BoxCollider>().enabled = true;
                 fishAdd.FishCathing = null;
-                fishAdd.FishCathing += Cathing;
+                fishAdd.FishCathing += Catching;
 
                 fishAdd.Label.text    = label;
                 fishAdd.Init(posStart, posEnd, label, HookCollider);

@@ -19,7 +19,7 @@ namespace letters.Scripts.Pages.ShipWreck
 
         private int _indexOfActiveTouch;
         private float _scaleCoeff;
-        private Vector2 _drugAndDropDelta;
+        private Vector2 _dragAndDropDelta;
 
         private Storyboard _flashAnimation;
         
@@ -71,7 +71,7 @@ namespace letters.Scripts.Pages.ShipWreck
                         
                             IsFlashOnFocus = true;
                             _indexOfActiveTouch = contact.Id;
-                            _drugAndDropDelta = View.transform.localPosition - (Vector3)pos;
+                            _dragAndDropDelta = View.transform.localPosition - (Vector3)pos;
                         }
                     }
                 }
@@ -90,7 +90,7 @@ namespace letters.Scripts.Pages.ShipWreck
                     return;
                 }
                 
-                MoveTo(GetScaledCentredPosition(contact) + _drugAndDropDelta, _scaleCoeff);
+                MoveTo(GetScaledCentredPosition(contact) + _dragAndDropDelta, _scaleCoeff);
             }
         }
         

@@ -16,7 +16,7 @@ namespace letters.Scripts.Pages.ShipWreck
         public bool IsNearly(Transform coin)
         {
             int width = 256;
-            int hegiht = 200;
+            int height = 200;
             
             float leftEdge = transform.localPosition.x;
             float bottomEdge = transform.localPosition.y;
@@ -24,8 +24,8 @@ namespace letters.Scripts.Pages.ShipWreck
             Vector3 tr = coin.localPosition;
             
             return tr.x > leftEdge - width * 8 && tr.x < leftEdge + width * 8 &&
-                tr.y > bottomEdge - hegiht*2 && 
-                tr.y <  bottomEdge + hegiht;
+                tr.y > bottomEdge - height*2 && 
+                tr.y <  bottomEdge + height;
         }
     }
 }

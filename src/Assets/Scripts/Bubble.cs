@@ -32,7 +32,7 @@ namespace letters.Scripts
             _bubbleAnimation = gameObject.AddComponent<Storyboard>();
 
             transform.localPosition = from;
-            var animationX = new DoubleAnimation
+            var animationY = new DoubleAnimation
             {
                 RepeatForever = false,
                 AutoReverse = false,
@@ -42,14 +42,14 @@ namespace letters.Scripts
                 EasingFunction = new SineEase {EasingMode = EasingMode.EaseIn}
             };
 
-            animationX.Tick += value =>
+            animationY.Tick += value =>
             {
                 transform.localPosition = new Vector3(transform.localPosition.x, (float) value, 0) +
                                           new Vector3(BubbleFactory.DisplacementX, 0, 0);
             };
             _bubbleAnimation.Completed += (sender, args) => { AnimationShow = false; };
 
-            _bubbleAnimation.Children.Add(animationX);
+            _bubbleAnimation.Children.Add(animationY);
             _bubbleAnimation.Begin();
         }
     }

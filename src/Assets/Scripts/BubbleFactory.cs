@@ -45,9 +45,8 @@ namespace letters.Scripts
                 .GetComponent<NGUI.Scripts.UI.UIAtlas>();
             for (var i = 0; i < AmountSoundBubbles; i++)
             {
-                var num = i + 1;
                 AudioClipsBubbles.Add(
-                    EntryPointBase.ResourcesLoader.Load<AudioClip>("Sounds/Bubbles/bubble" + num)
+                    EntryPointBase.ResourcesLoader.Load<AudioClip>("Sounds/Bubbles/bubble" + (i + 1))
                 );
             }
         }

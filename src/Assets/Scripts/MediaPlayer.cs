@@ -16,7 +16,7 @@ namespace letters.Scripts
             : base(root, soundsPath)
         {
             SetBackgroundMusic("Sounds/BackgroundMusic/MenuSound");
-            OffsetTime = TimeSpan.FromMilliseconds(0);
+            OffsetTime = TimeSpan.Zero;
         }
 
         public void PlayBackgroundMusic(string musicPath = "Sounds/BackgroundMusic/MenuSound",

@@ -285,10 +285,10 @@ namespace letters.Scripts.Pages
             }
             _indexIncorrect = 0;
             _animationLocked = false;
-            var list = GenerateLetters();
+            var ballLetters = GenerateLetters();
             for (var index = 0; index < BallController.Balls.Count; index++)
             {
-                BallController.Balls[index].Init(list[index]);
+                BallController.Balls[index].Init(ballLetters[index]);
             }
             NewQuestion();
         }

@@ -361,15 +361,15 @@ namespace letters.Scripts.Pages
 
         private bool CreatePart(int numberParts, Vector2 destinationPoint)
         {
-            var position = SetPositions(numberParts - 1);
-            var tmp = EntryPointBase.ResourcesLoader.Load<GameObject>("Images/Forming/Parts/" + _letter + "_part" + numberParts).GetComponent<UITexture>();
+            var position = GetPosition(numberParts - 1);
+            var partPrefab = EntryPointBase.ResourcesLoader.Load<GameObject>("Images/Forming/Parts/" + _letter + "_part" + numberParts).GetComponent<UITexture>();
 
-            if (tmp == null)
+            if (partPrefab == null)
             {
                 return false;
             }
 
-            var initPiece = Instantiate(tmp);
+            var initPiece = Instantiate(partPrefab);
 
             if (initPiece != null)
             {
@@ -413,7 +413,7 @@ namespace letters.Scripts.Pages
             AmountParts = _correctPositions.Count;
         }
 
-        private Vector2 SetPositions(int index)
+        private Vector2 GetPosition(int index)
         {
             if (index < 0 || index >= _possiblePositions.Count)
             {
@@ -438,7 +438,7 @@ namespace letters.Scripts.Pages
             }
 
             LetterBuilder.LoadLetter(true, _letter);
-            var pieces = (from partsGameObject in Pieces select partsGameObject.View).ToList();
+            var pieces = (from piece in Pieces select piece.View).ToList();
             LetterBuilder.ShowAnimation(pieces);
 
             Cat.state.SetAnimation(0, "hand_up", false);

@@ -235,7 +235,7 @@ namespace letters.Scripts.Pages
             _word = answer.Value;
             _question = answer.Key.ToString();
             Debug.Log("# Find letter: " + _question);
-            WordWeightOrganization();
+            SetWordLetters();
         }
 
         private KeyValuePair<char, string> GetNextAnswer()
@@ -265,10 +265,10 @@ namespace letters.Scripts.Pages
 
         #region Set Letters
 
-        private void WordWeightOrganization()
+        private void SetWordLetters()
         {
-            var wordWeight = 0f;
-            var prevLabelWeight = 0f;
+            var wordWidth = 0f;
+            var prevLabelHalfWidth = 0f;
             _amountQuestionsLetters = 0;
             _indexQuestionsLetters = 0;
             Animations.AnimationLettersCompleted = false;
@@ -290,12 +290,12 @@ namespace letters.Scripts.Pages
                 }
                 _letters.Add(_word[i]);
                 Letter.text = _letters[i].ToString();
-                wordWeight += Letter.width;
+                wordWidth += Letter.width;
             }
-            _offset = wordWeight * 0.15f / (_amountLetters - 1);
-            wordWeight += _offset * _amountLetters - 1;
+            _offset = wordWidth * 0.15f / (_amountLetters - 1);
+            wordWidth += _offset * _amountLetters - 1;
 
-            var offsetPosition = new Vector3(-(wordWeight / 2 + prevLabelWeight / 2), 0, 0);
+            var offsetPosition = new Vector3(-(wordWidth / 2 + prevLabelHalfWidth / 2), 0, 0);
 
             for (var i = 0; i < _amountLetters; i++)
             {
@@ -309,10 +309,10 @@ namespace letters.Scripts.Pages
                 collider.size = new Vector2(letter.width, letter.height);
 
                 offsetPosition = new Vector3(offsetPosition.x, 0);
-                offsetPosition += new Vector3((prevLabelWeight + _offset + letter.width / 2f), 0, 0);
+                offsetPosition += new Vector3((prevLabelHalfWidth + _offset + letter.width / 2f), 0, 0);
                 letter.transform.localPosition = offsetPosition;
                 letter.enabled = true;
-                prevLabelWeight = _labelList[i].width / 2f;
+                prevLabelHalfWidth = _labelList[i].width / 2f;
 
                 var labelBtn = letter.GetComponent<UIButtonSimpleBase>();
                 labelBtn.Click += (sender, args) =>

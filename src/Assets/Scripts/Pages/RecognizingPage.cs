@@ -120,7 +120,7 @@ namespace letters.Scripts.Pages
             if (!IsSetFinished)
             {
                 _indexCorrectAnswer = OptionsProvider.RecognizingProgress;
-                _progressBarCounter = _indexCorrectAnswer * 3;
+                _progressBarCounter = _indexCorrectAnswer * _amountFishesPrize;
             }
             else
             {
@@ -638,7 +638,7 @@ namespace letters.Scripts.Pages
 
                 if(!IsSetFinished)
                 {
-                    ProgressBar.FillProgress((float)_progressBarCounter / (_amountCorrectAnswerCycle * 3), true);
+                    ProgressBar.FillProgress((float)_progressBarCounter / (_amountCorrectAnswerCycle * _amountFishesPrize), true);
                 }
 
                 if(_indexFishesPrize == _amountFishesPrize)

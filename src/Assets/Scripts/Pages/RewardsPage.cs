@@ -205,7 +205,7 @@ namespace letters.Scripts.Pages
         {
             InitTexture(Background, "Images/BG/Rewards_cut_back_boat_workshop");
             var cranePrefab = EntryPointBase.ResourcesLoader.Load<GameObject>("Prefabs/Rewards/Crane");
-            _crane = (GameObject) Instantiate(cranePrefab);
+            _crane = Instantiate(cranePrefab);
             if (_crane == null)
                 return;
             _crane.transform.parent = Container.transform;
@@ -231,7 +231,7 @@ namespace letters.Scripts.Pages
             }
             var path = "Prefabs/Rewards/" + PrefabsPath[_indexPrefab];
             var prefab = EntryPointBase.ResourcesLoader.Load<RewardParts>(path);
-            var group = (RewardParts) Instantiate(prefab);
+            var group = Instantiate(prefab);
             if (group == null)
                 return;
             group.gameObject.transform.parent = Container.transform;
@@ -250,7 +250,7 @@ namespace letters.Scripts.Pages
             var shipPrefab =
                 EntryPointBase.ResourcesLoader.Load<GameObject>("Prefabs/Rewards/FullShips/" +
                                                                 PrefabsPath[_indexPrefab]);
-            _ship = (GameObject)Instantiate(shipPrefab);
+            _ship = Instantiate(shipPrefab);
             if (_ship != null && shipPrefab != null)
             {
                
@@ -320,10 +320,10 @@ namespace letters.Scripts.Pages
             {
                 Destroy(_shipAnimation);
             }
-            BoatWaterAnimation control = _ship.GetComponent<BoatWaterAnimation>();
-            if (control != null)
+            BoatWaterAnimation water = _ship.GetComponent<BoatWaterAnimation>();
+            if (water != null)
             {
-                control.Init(0.7f);
+                water.Init(0.7f);
             }
             Vector3 startPos = _ship.transform.localPosition;
             Vector3 endPos = new Vector3(-_ship.transform.localPosition.x, _ship.transform.localPosition.y);
@@ -342,7 +342,7 @@ namespace letters.Scripts.Pages
             }
             _shipAnimation = gameObject.AddComponent<Storyboard>();
            
-            var smartObjectAnimation1 = new Vector3Animation
+            var shipMove = new Vector3Animation
             {
                 RepeatForever = false,
                 AutoReverse = false,
@@ -354,8 +354,8 @@ namespace letters.Scripts.Pages
                     EasingMode = EasingMode.EaseOut
                 }
             };
-            _shipAnimation.Children.Add(smartObjectAnimation1);
-            smartObjectAnimation1.Tick += (object value) =>
+            _shipAnimation.Children.Add(shipMove);
+            shipMove.Tick += (object value) =>
             {
                 _ship.gameObject.transform.localPosition = (Vector3) value;
             };
@@ -397,7 +397,7 @@ namespace letters.Scripts.Pages
 
             Utilities.DestroyAnimations(_partAndCraneAnimation);
             _partAndCraneAnimation = gameObject.AddComponent<Storyboard>();
-            var smartObjectAnimation1 =
+            var partAndCraneMove =
                 new Vector3Animation
                 {
                     RepeatForever = false,
@@ -410,8 +410,8 @@ namespace letters.Scripts.Pages
                         EasingMode = EasingMode.EaseOut
                     }
                 };
-            _partAndCraneAnimation.Children.Add(smartObjectAnimation1);
-            smartObjectAnimation1.Tick += (object value) =>
+            _partAndCraneAnimation.Children.Add(partAndCraneMove);
+            partAndCraneMove.Tick += (object value) =>
             {
                 _crane.transform.localPosition = cranePosition + (Vector3) value;
                 part.transform.localPosition = part.StartPosition + (Vector3) value;

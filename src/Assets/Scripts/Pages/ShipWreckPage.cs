@@ -206,9 +206,9 @@ namespace letters.Scripts.Pages
 
 			if (_lettersList.Count <= 3)
 			{
-				var temp = _lettersList[_lettersList.Count - 1];
-				temp++;
-				_lettersList.Add(temp);
+				var nextLetter = _lettersList[_lettersList.Count - 1];
+				nextLetter++;
+				_lettersList.Add(nextLetter);
 			}
 
 			TrunkController.SetTrunkSprite(1);
@@ -233,14 +233,14 @@ namespace letters.Scripts.Pages
 
 			for (int i = 0; i < IndexForShow; i++)
 			{
-				var t = coinsPositionList[i];
+				var coinPosition = coinsPositionList[i];
 				Coins[i].View.spriteName = _lettersList[i + _startLetterIndex].ToString().ToUpper();
 				Coins[i].gameObject.SetActive(true);
-				Coins[i].transform.localPosition = t.localPosition;
+				Coins[i].transform.localPosition = coinPosition.localPosition;
 
-				Coins [i].StartPosition = t.localPosition;
+				Coins [i].StartPosition = coinPosition.localPosition;
 				Coins[i].SetTargetPosition(BottomCoinsPositions[i].localPosition, true);
-				coinsPositionList.Remove(t);
+				coinsPositionList.Remove(coinPosition);
 			}
 		}
 
@@ -261,7 +261,7 @@ namespace letters.Scripts.Pages
 			    _helpSoundIndex = 5;
 			}
 
-		    if (_activeLetterIndex == 4)
+		    if (_activeLetterIndex == IndexForShow)
 			{
 				OpenTrunk();
 			}

@@ -14,7 +14,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
         /// <summary>
         /// Free memory
         /// </summary>
-        public abstract void Unload(UnityEngine.Object T);
+        public abstract void Unload(UnityEngine.Object asset);
 
         /// <summary>
         /// Loads all sprites from 2d texture

@@ -30,32 +30,32 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
                     throw new ArgumentException("Incorrect asset name:" + path);
                 }
 
-                var sprt = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-                sprt.filterMode = FilterMode.Bilinear;
+                var texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+                texture.filterMode = FilterMode.Bilinear;
 
                 // Begin choosing wrap mode of texture
                 // Therefore check corresponded meta files
-                sprt.wrapMode = extensions.Select(a => ReadWrapModeFromMeta(path + a + ".meta")).FirstOrDefault(a => true);
+                texture.wrapMode = extensions.Select(a => ReadWrapModeFromMeta(path + a + ".meta")).FirstOrDefault(a => true);
                 // End
 
-                sprt.LoadImage(texAsset.bytes);
-                sprt.name = Path.GetFileNameWithoutExtension(path);
-                return sprt as T;
+                texture.LoadImage(texAsset.bytes);
+                texture.name = Path.GetFileNameWithoutExtension(path);
+                return texture as T;
             }
             return Resources.Load<T>(path);
         }
 
-        public override void Unload(UnityEngine.Object T)
+        public override void Unload(UnityEngine.Object asset)
         {
-            var texture = _texturesFromBytes.FirstOrDefault(v => v.Value.Key == T as Texture);
-            if (!texture.Equals(default(KeyValuePair<string, KeyValuePair<Texture, List<Sprite>>>)))
+            var entry = _texturesFromBytes.FirstOrDefault(v => v.Value.Key == asset as Texture);
+            if (!entry.Equals(default(KeyValuePair<string, KeyValuePair<Texture, List<Sprite>>>)))
             {
-                _texturesFromBytes.Remove(texture.Key);
-                UnityEngine.Object.Destroy(texture.Value.Key); // Destroy texture from bytes
+                _texturesFromBytes.Remove(entry.Key);
+                UnityEngine.Object.Destroy(entry.Value.Key); // Destroy texture from bytes
             }
             else
             {
-                UnityEngine.Object.Destroy(T);
+                UnityEngine.Object.Destroy(asset);
             }
         }
 
@@ -63,8 +63,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
         {
             if (_texturesFromBytes.ContainsKey(path))
             {
-                var tex = _texturesFromBytes[path];
-                return tex.Value;
+                return _texturesFromBytes[path].Value;
             }
             var extensions = new List<String> { ".png", ".jpg", ".jpeg", ".bmp", ".tif", ".tga", ".psd" };
             List<SpriteInfo> spriteInfos = extensions.Select(a => ReadMeta(path + a + ".meta")).FirstOrDefault(a => a != null);

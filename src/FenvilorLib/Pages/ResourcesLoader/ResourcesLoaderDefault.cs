@@ -17,9 +17,9 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
             return Resources.Load<T>(path);
         }
 
-        public override void Unload(UnityEngine.Object T)
+        public override void Unload(UnityEngine.Object asset)
         {
-            Resources.UnloadAsset(T);
+            Resources.UnloadAsset(asset);
         }
 
         public override List<Sprite> ExtractSprites(string path, Texture2D texture)

@@ -29,7 +29,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
             return FindAssetByFullPath<T>(PathToResources + path);
         }
 
-        public override void Unload(UnityEngine.Object T)
+        public override void Unload(UnityEngine.Object asset)
         {
         }
 

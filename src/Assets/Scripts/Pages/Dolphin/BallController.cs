@@ -154,10 +154,10 @@ namespace letters.Scripts.Pages.Dolphin
             }
 
             var startPosition = _goShift.transform.localPosition;
-            var ball = _ballPosition[_indexStep];
-            Move(startPosition, ball);
+            var trick = _ballPosition[_indexStep];
+            Move(startPosition, trick);
 
-            var soundEffect = ball.SoundEffect;
+            var soundEffect = trick.SoundEffect;
             var app = (Application)EntryPointBase.Current;
             if (!string.IsNullOrEmpty(soundEffect)
                 && (!app.AppOptions.IsBabyMode
@@ -167,7 +167,7 @@ namespace letters.Scripts.Pages.Dolphin
             }
 
 
-            if (ball.WaterAnimation)
+            if (trick.WaterAnimation)
             {
                 _waterBall.gameObject.SetActive(true);
                 InitWater();

@@ -15,7 +15,7 @@ namespace letters.Scripts.Pages.Dolphin
         public UISprite Front;
 
         private int _animationIndex;
-        private DispatcherTimer _animationTime;
+        private DispatcherTimer _animationTimer;
 
         private void OnEnable()
         {
@@ -26,27 +26,27 @@ namespace letters.Scripts.Pages.Dolphin
 
         private void OnDisable()
         {
-            if (_animationTime != null)
+            if (_animationTimer != null)
             {
-                Destroy(_animationTime);
+                Destroy(_animationTimer);
             }
-            _animationTime = null;
+            _animationTimer = null;
         }
 
         private void StartAnimation()
         {
-            if (_animationTime != null)
+            if (_animationTimer != null)
             {
-                Destroy(_animationTime);
+                Destroy(_animationTimer);
             }
-            _animationTime = gameObject.AddComponent<DispatcherTimer>();
-            _animationTime.IsLooped = true;
-            _animationTime.Interval = TimeSpan.FromMilliseconds(Duration);
-            _animationTime.Tick += (sender, args) =>
+            _animationTimer = gameObject.AddComponent<DispatcherTimer>();
+            _animationTimer.IsLooped = true;
+            _animationTimer.Interval = TimeSpan.FromMilliseconds(Duration);
+            _animationTimer.Tick += (sender, args) =>
             {
                 SetTexture();
             };
-            _animationTime.Begin();
+            _animationTimer.Begin();
         }
 
         private void SetTexture()

@@ -23,9 +23,8 @@ namespace letters.Scripts.Pages.Forming {
             var down = pos.y - heightHalf;
             var right = pos.x + widthHalf;
             var up = pos.y + heightHalf;
-            var result = left < position.x && down < position.y &&
+            return left < position.x && down < position.y &&
             position.x <= right && position.y <= up;
-            return result;
         }
 
         public bool IsNearlyToTargetPosition(Vector2 position, Vector2 correctPosition) {

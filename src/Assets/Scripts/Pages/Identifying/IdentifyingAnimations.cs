@@ -92,8 +92,8 @@ namespace letters.Scripts.Pages.Identifying
         
         public void LoadCat(int wordDirection)
         {
-            var scene = Vector3.zero;
-            var idlePosition = Vector3.zero;
+            var catPosition = Vector3.zero;
+            var shellPosition = Vector3.zero;
             var imageHeight = 0;
             var imageWidth = 0;
             
@@ -105,21 +105,21 @@ namespace letters.Scripts.Pages.Identifying
             _indexShell ++;
             if (ShellImage == 1)
             {
-                scene = new Vector3(282 * -wordDirection, -15, 0);
-                idlePosition = new Vector3(-210 * -wordDirection, -354, 0);
+                catPosition = new Vector3(282 * -wordDirection, -15, 0);
+                shellPosition = new Vector3(-210 * -wordDirection, -354, 0);
                 imageHeight = 690;
                 imageWidth = 1378;
             }
             if (ShellImage == 2)
             {
-                scene = new Vector3(340 * -wordDirection, 0, 0);
-                idlePosition = new Vector3(-321 * -wordDirection, -262, 0);
+                catPosition = new Vector3(340 * -wordDirection, 0, 0);
+                shellPosition = new Vector3(-321 * -wordDirection, -262, 0);
                 imageHeight = 750;
                 imageWidth = 892;
             }
             
             Cat.transform.localScale = new Vector3(-wordDirection * 100, 100, 1);
-            Cat.transform.localPosition = scene;
+            Cat.transform.localPosition = catPosition;
             if(_cutShell == null) 
                 _cutShell = Instantiate(CutShellPrefab);
             _cutShell.mainTexture = EntryPoint.ResourcesLoader.Load<Texture>(ShellPath + ShellImage);
@@ -127,7 +127,7 @@ namespace letters.Scripts.Pages.Identifying
             _cutShell.width = imageWidth;
             _cutShell.transform.parent = ContainerCat.transform;
             _cutShell.transform.localScale = new Vector3(-wordDirection, 1, 1);
-            _cutShell.transform.localPosition = idlePosition;
+            _cutShell.transform.localPosition = shellPosition;
         }
 
         public void UnloadResources()

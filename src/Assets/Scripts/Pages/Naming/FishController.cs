@@ -47,14 +47,14 @@ namespace letters.Scripts.Pages.Naming
             var rightFishPoint = new Vector3(this._fishPosition.x, this._fishPosition.y);
 
             var fishAnimation = this._fish.AddComponent<Fish>();
-            float numSeconds = 0.33333334f;
+            float displacementCoeff = 0.33333334f;
             if (randomDirection == 1)
             {
-                fishAnimation.Init(leftFishPoint, rightFishPoint, 1, numSeconds);
+                fishAnimation.Init(leftFishPoint, rightFishPoint, 1, displacementCoeff);
             }
             else
             {
-                fishAnimation.Init(rightFishPoint, leftFishPoint, 1, numSeconds);
+                fishAnimation.Init(rightFishPoint, leftFishPoint, 1, displacementCoeff);
             }
 
             fishAnimation.AnimationCompleted += (sender, args) => CreateFish();

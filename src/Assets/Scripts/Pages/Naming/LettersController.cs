@@ -35,10 +35,10 @@ namespace letters.Scripts.Pages.Naming
         private void Awake()
         {
             _mediaPlayer = ((Application)EntryPointBase.Current).AppMediaPlayer;
-            Vector3 startTransform = BigLetterButton.transform.localScale;
+            Vector3 startScale = BigLetterButton.transform.localScale;
 
-            _from = new Vector3(startTransform.x, startTransform.y, 1);
-            _to = new Vector3(1.3f * startTransform.x, 1.3f * startTransform.y, 1.2f);
+            _from = new Vector3(startScale.x, startScale.y, 1);
+            _to = new Vector3(1.3f * startScale.x, 1.3f * startScale.y, 1.2f);
         }
 
         private void Start ()

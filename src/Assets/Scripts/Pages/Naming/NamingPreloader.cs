@@ -89,7 +89,7 @@ namespace letters.Scripts.Pages.Naming
             _waterIndex++;
 
             StartCoroutine( StartWaterAnimation() );
-            if ( _waterIndex > 8 || _waterIndex >= _animationPosition.Count )
+            if ( _waterIndex > AmountSpriteWater || _waterIndex >= _animationPosition.Count )
             {
                 if ( _animation != null )
                 {

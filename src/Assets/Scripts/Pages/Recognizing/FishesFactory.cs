@@ -102,14 +102,14 @@ namespace letters.Scripts.Pages.Recognizing
 
         private void CreateFish()
         {
-            var fishAddCopy = Fishes[Fishes.Count-1];
+            var lastFish = Fishes[Fishes.Count-1];
 
-            fishAddCopy.Label.transform.parent = fishAddCopy.transform;
-            fishAddCopy.Label.transform.localScale = Vector3.one;
+            lastFish.Label.transform.parent = lastFish.transform;
+            lastFish.Label.transform.localScale = Vector3.one;
 
-            fishAddCopy.Label.color = Color.white;
+            lastFish.Label.color = Color.white;
 
-            fishAddCopy.gameObject.SetActive(false);
+            lastFish.gameObject.SetActive(false);
         }
 
         private void RunFish()
@@ -137,8 +137,8 @@ namespace letters.Scripts.Pages.Recognizing
             {
                 _letterIndex++;
 
-                var fishAdd     = Fishes[index];
-                fishAdd.gameObject.SetActive(true);
+                var fish        = Fishes[index];
+                fish.gameObject.SetActive(true);
 
                 var posStart       = new Vector3(_fishPosition.x, _bottomUnderwaterY/3);
                 var posEnd         = new Vector3(-_fishPosition.x, _bottomUnderwaterY / 2);
@@ -153,17 +153,16 @@ namespace letters.Scripts.Pages.Recognizing
 
                 if (_prevLetter == label)
                 {
-                    var l = _lettersGameList.Find(s => s != _prevLetter);
-                    label = l;
+                    label = _lettersGameList.Find(s => s != _prevLetter);
                 }
-                fishAdd.transform.eulerAngles = Vector3.zero;
-                fishAdd.gameObject.GetComponent<BoxCollider>().enabled = true;
-                fishAdd.FishCathing = null;
-                fishAdd.FishCathing += Catching;
+                fish.transform.eulerAngles = Vector3.zero;
+                fish.gameObject.GetComponent<BoxCollider>().enabled = true;
+                fish.FishCathing = null;
+                fish.FishCathing += Catching;
 
-                fishAdd.Label.text    = label;
-                fishAdd.Init(posStart, posEnd, label, HookCollider);
-                _prevFish = fishAdd.gameObject;
+                fish.Label.text    = label;
+                fish.Init(posStart, posEnd, label, HookCollider);
+                _prevFish = fish.gameObject;
                 _prevLetter = label;
 
                 if (_letterIndex > _lettersGameList.Count)

@@ -75,9 +75,9 @@ namespace letters.Scripts.Pages.RewardMenu
             }
             Utilities.DestroyAnimations(_shipAnimation);
             gameObject.transform.localPosition = StartPosition;
-            var patch = "Acts/RewardsMenu/";
-            var soundPier = patch + SoundPier;
-            var soundParked = patch + SoundParked;
+            var path = "Acts/RewardsMenu/";
+            var soundPier = path + SoundPier;
+            var soundParked = path + SoundParked;
             var mediaPlayer = ((Application)EntryPointBase.Current).AppMediaPlayer;
             var soundsDuration = (int)Math.Ceiling(mediaPlayer.GetSoundDuration(soundPier).TotalSeconds) +
                                  (int)Math.Ceiling(mediaPlayer.GetSoundDuration(soundParked).TotalSeconds);

@@ -63,14 +63,14 @@ namespace letters.Scripts.Pages.ShipWreck
             yield return new WaitForSeconds(Random.Range(1, 20));
             
             Fishes[index].gameObject.SetActive(true);
-            var scale = Random.Range(0, 2);
+            var scaleIndex = Random.Range(0, 2);
             var start = new Vector3(-_fishPosition.x, Random.Range(0, (int)_fishPosition.y), 0);
             var end = new Vector3(_fishPosition.x, Random.Range(0, (int)_fishPosition.y), 0);
-            bool rotation = index % 2 == 0;
+            bool swimsRight = index % 2 == 0;
 
-            Fishes[index].transform.localScale = new Vector2((rotation ? 100 : -100) * _scales[scale], 100 * _scales[scale]);
+            Fishes[index].transform.localScale = new Vector2((swimsRight ? 100 : -100) * _scales[scaleIndex], 100 * _scales[scaleIndex]);
             
-            if(rotation)
+            if(swimsRight)
                 Fishes[index].Init(start, end, 1, 0.6f);
             else
                 Fishes[index].Init(end, start, 1, 0.3f);

@@ -45,12 +45,12 @@ namespace letters.Scripts.Pages.ShipWreck
         
         public bool IsNearlyToTargetPosition(Vector2 position, Vector2 correctPosition)
         {
-            int corpurIconEpsilon = 150;
+            int epsilon = 150;
 
-            if (position.x > correctPosition.x - corpurIconEpsilon && 
-                position.x < correctPosition.x + corpurIconEpsilon && 
-                position.y > correctPosition.y - corpurIconEpsilon &&
-                position.y < correctPosition.y + corpurIconEpsilon)
+            if (position.x > correctPosition.x - epsilon && 
+                position.x < correctPosition.x + epsilon && 
+                position.y > correctPosition.y - epsilon &&
+                position.y < correctPosition.y + epsilon)
             {
                 return true;
             }
@@ -60,12 +60,12 @@ namespace letters.Scripts.Pages.ShipWreck
 
         public void MoveTo(Vector2 newPosition, float scaleCoeff)
         {
-            Vector2 binderSize = Stretch.ScreenSize / scaleCoeff;
+            Vector2 screenSize = Stretch.ScreenSize / scaleCoeff;
 
             Vector2 position = newPosition;
 
-            float halfXMax = (binderSize.x - View.width) * 0.5f;
-            float halfYMax = (binderSize.y - View.height) * 0.5f;
+            float halfXMax = (screenSize.x - View.width) * 0.5f;
+            float halfYMax = (screenSize.y - View.height) * 0.5f;
 
             if (position.x < -halfXMax)
             {

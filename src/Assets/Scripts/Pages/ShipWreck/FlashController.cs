@@ -110,12 +110,12 @@ namespace letters.Scripts.Pages.ShipWreck
         
         private void MoveTo(Vector2 newPosition, float scaleCoeff)
         {
-            Vector2 binderSize = Stretch.ScreenSize / scaleCoeff;
+            Vector2 screenSize = Stretch.ScreenSize / scaleCoeff;
 
             Vector2 position = newPosition;
 
-            float halfXMax = (binderSize.x - View.width) * 0.5f;
-            float halfYMax = (binderSize.y - View.height) * 0.5f;
+            float halfXMax = (screenSize.x - View.width) * 0.5f;
+            float halfYMax = (screenSize.y - View.height) * 0.5f;
 
             if (position.x < -halfXMax)
             {

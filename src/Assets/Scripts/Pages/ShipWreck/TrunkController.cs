@@ -18,14 +18,14 @@ namespace letters.Scripts.Pages.ShipWreck
             int width = 256;
             int height = 200;
             
-            float leftEdge = transform.localPosition.x;
-            float bottomEdge = transform.localPosition.y;
+            float trunkX = transform.localPosition.x;
+            float trunkY = transform.localPosition.y;
 
-            Vector3 tr = coin.localPosition;
+            Vector3 coinPosition = coin.localPosition;
             
-            return tr.x > leftEdge - width * 8 && tr.x < leftEdge + width * 8 &&
-                tr.y > bottomEdge - height*2 && 
-                tr.y <  bottomEdge + height;
+            return coinPosition.x > trunkX - width * 8 && coinPosition.x < trunkX + width * 8 &&
+                coinPosition.y > trunkY - height*2 && 
+                coinPosition.y <  trunkY + height;
         }
     }
 }

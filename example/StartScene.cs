@@ -5,7 +5,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.StartMenu;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Application = letters.Scripts.Application;
 

@@ -7,7 +7,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.ActivitiesMap;
 using letters.Scripts.Pages.ActivitiesMenu;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -11,7 +11,6 @@ using Assets.FenvilorLib.Unity3D.Strip;
 using letters.Example;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.BoatSelectionMenu;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -3,8 +3,6 @@ using Assets.FenvilorLib.Unity3D.HandHint.Tap;
 using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.Dolphin;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 using Step = letters.Scripts.Pages.Dolphin.BallController.BallElements;

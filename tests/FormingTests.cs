@@ -8,7 +8,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Example;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.Forming;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

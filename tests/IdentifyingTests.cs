@@ -5,7 +5,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Example;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.Identifying;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -5,7 +5,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Input;
 using letters.Example;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.LowerCase;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

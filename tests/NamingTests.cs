@@ -6,8 +6,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Example;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.Naming;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -6,7 +6,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.Recognizing;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

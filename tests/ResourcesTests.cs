@@ -7,7 +7,6 @@ using Assets.FenvilorLib.Unity3D.Pages.NGUI.ResourcesLoader;
 using Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader;
 using Assets.FenvilorLib.Unity3D.Settings;
 using letters.Example;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -12,8 +12,6 @@ using letters.Scripts;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.RewardMenu;
 using letters.Scripts.Pages.Rewards;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

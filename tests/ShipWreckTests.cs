@@ -7,8 +7,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Layout;
 using letters.Scripts;
 using letters.Scripts.Pages;
 using letters.Scripts.Pages.ShipWreck;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

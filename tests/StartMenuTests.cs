@@ -4,7 +4,6 @@ using Assets.FenvilorLib.Unity3D.FullVersionHelper;
 using Assets.FenvilorLib.Unity3D.NativePlugins;
 using Assets.FenvilorLib.Unity3D.NGUI.Popup;
 using letters.Scripts.Pages;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 

@@ -4,38 +4,35 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace NGUI.Scripts.UI
+[Serializable]
+public class UISpriteData
 {
-    [Serializable]
-    public class UISpriteData
+    public string name;
+    public int width;
+    public int height;
+}
+
+public class UIAtlas : MonoBehaviour
+{
+    public List<UISpriteData> spriteList = new List<UISpriteData>();
+
+    [SerializeField]
+    private Material _material;
+
+    public Material spriteMaterial
     {
-        public string name;
-        public int width;
-        public int height;
+        get { return _material; }
+        set { _material = value; }
     }
 
-    public class UIAtlas : MonoBehaviour
+    public Texture texture
     {
-        public List<UISpriteData> spriteList = new List<UISpriteData>();
+        get { return _material != null ? _material.mainTexture : null; }
+    }
 
-        [SerializeField]
-        private Material _material;
-
-        public Material spriteMaterial
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
-
-        public Texture texture
-        {
-            get { return _material != null ? _material.mainTexture : null; }
-        }
-
-        // the sprite of that name, or null
-        public UISpriteData GetSprite(string name)
-        {
-            return spriteList.Find(s => s.name == name);
-        }
+    // the sprite of that name, or null
+    public UISpriteData GetSprite(string name)
+    {
+        return spriteList.Find(s => s.name == name);
     }
 }

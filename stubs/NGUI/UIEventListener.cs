@@ -3,32 +3,29 @@
 using System;
 using UnityEngine;
 
-namespace NGUI.Scripts.Internal
+public class UIEventListener : MonoBehaviour
 {
-    public class UIEventListener : MonoBehaviour
+    public delegate void BoolDelegate(GameObject go, bool state);
+
+    [NonSerialized]
+    public BoolDelegate onPress;
+
+    // the object's listener, added if it has none
+    public static UIEventListener Get(GameObject go)
     {
-        public delegate void BoolDelegate(GameObject go, bool state);
-
-        [NonSerialized]
-        public BoolDelegate onPress;
-
-        // the object's listener, added if it has none
-        public static UIEventListener Get(GameObject go)
+        var listener = go.GetComponent<UIEventListener>();
+        if (listener == null)
         {
-            var listener = go.GetComponent<UIEventListener>();
-            if (listener == null)
-            {
-                listener = go.AddComponent<UIEventListener>();
-            }
-            return listener;
+            listener = go.AddComponent<UIEventListener>();
         }
+        return listener;
+    }
 
-        private void OnPress(bool isPressed)
+    private void OnPress(bool isPressed)
+    {
+        if (onPress != null)
         {
-            if (onPress != null)
-            {
-                onPress(gameObject, isPressed);
-            }
+            onPress(gameObject, isPressed);
         }
     }
 }

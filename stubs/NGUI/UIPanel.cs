@@ -1,19 +1,15 @@
 // Stand-in for NGUI's UIPanel (NGUI): the container whose widgets are drawn together, clipped as its clipping says
 // (no drawing).
-using NGUI.Scripts.Internal;
 using UnityEngine;
 
-namespace NGUI.Scripts.UI
+public class UIPanel : MonoBehaviour
 {
-    public class UIPanel : MonoBehaviour
-    {
-        [SerializeField]
-        private UIDrawCall.Clipping _clipping = UIDrawCall.Clipping.None;
+    [SerializeField]
+    private UIDrawCall.Clipping _clipping = UIDrawCall.Clipping.None;
 
-        public UIDrawCall.Clipping clipping
-        {
-            get { return _clipping; }
-            set { _clipping = value; }
-        }
+    public UIDrawCall.Clipping clipping
+    {
+        get { return _clipping; }
+        set { _clipping = value; }
     }
 }

@@ -2,73 +2,70 @@
 // material and texture (no drawing).
 using UnityEngine;
 
-namespace NGUI.Scripts.Internal
+public class UIWidget : MonoBehaviour
 {
-    public class UIWidget : MonoBehaviour
+    [SerializeField]
+    private Color _color = Color.white;
+
+    [SerializeField]
+    private int _depth;
+
+    [SerializeField]
+    private int _width = 100;
+
+    [SerializeField]
+    private int _height = 100;
+
+    [SerializeField]
+    private Material _material;
+
+    public Color color
     {
-        [SerializeField]
-        private Color _color = Color.white;
+        get { return _color; }
+        set { _color = value; }
+    }
 
-        [SerializeField]
-        private int _depth;
+    // the alpha of color
+    public float alpha
+    {
+        get { return _color.a; }
+        set { _color.a = value; }
+    }
 
-        [SerializeField]
-        private int _width = 100;
+    // drawing order within the panel: higher draws on top
+    public int depth
+    {
+        get { return _depth; }
+        set { _depth = value; }
+    }
 
-        [SerializeField]
-        private int _height = 100;
+    public int width
+    {
+        get { return _width; }
+        set { _width = value; }
+    }
 
-        [SerializeField]
-        private Material _material;
+    public int height
+    {
+        get { return _height; }
+        set { _height = value; }
+    }
 
-        public Color color
+    public virtual Material material
+    {
+        get { return _material; }
+        set { _material = value; }
+    }
+
+    // the material's texture
+    public virtual Texture mainTexture
+    {
+        get { return material != null ? material.mainTexture : null; }
+        set
         {
-            get { return _color; }
-            set { _color = value; }
-        }
-
-        // the alpha of color
-        public float alpha
-        {
-            get { return _color.a; }
-            set { _color.a = value; }
-        }
-
-        // drawing order within the panel: higher draws on top
-        public int depth
-        {
-            get { return _depth; }
-            set { _depth = value; }
-        }
-
-        public int width
-        {
-            get { return _width; }
-            set { _width = value; }
-        }
-
-        public int height
-        {
-            get { return _height; }
-            set { _height = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
-
-        // the material's texture
-        public virtual Texture mainTexture
-        {
-            get { return material != null ? material.mainTexture : null; }
-            set
+            if (material != null)
             {
-                if (material != null)
-                {
-                    material.mainTexture = value;
-                }
+                material.mainTexture = value;
             }
         }
     }

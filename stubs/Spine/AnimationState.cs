@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace letters.Spine
+namespace Spine
 {
     public class TrackEntry
     {

@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-namespace letters.Spine.Unity
+namespace Spine.Unity
 {
     public class SkeletonAnimation : MonoBehaviour
     {

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace letters.Spine.Unity
+namespace Spine.Unity
 {
     public class SkeletonDataAsset : Object
     {

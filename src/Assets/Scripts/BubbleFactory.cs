@@ -21,7 +21,7 @@ namespace letters.Scripts
         private static GameObject _containerBubble;
         private static GameObject _go;
 
-        private static NGUI.Scripts.UI.UIAtlas _bubbleAtlas;
+        private static UIAtlas _bubbleAtlas;
 
         private const string BubblesAtlasPath = "Images/Bubbles/BubblesAtlas";
         private const string BubbleSpriteName = "bubbles_";
@@ -42,7 +42,7 @@ namespace letters.Scripts
             Resources.UnloadUnusedAssets();
 
             _bubbleAtlas = EntryPointBase.ResourcesLoader.Load<GameObject>(BubblesAtlasPath)
-                .GetComponent<NGUI.Scripts.UI.UIAtlas>();
+                .GetComponent<UIAtlas>();
             for (var i = 0; i < AmountSoundBubbles; i++)
             {
                 AudioClipsBubbles.Add(
@@ -152,7 +152,7 @@ namespace letters.Scripts
             bubbleGo.transform.parent = _containerBubble.transform;
             bubbleGo.transform.localScale = Vector3.one;
 
-            var uiSprite = bubbleGo.AddComponent<NGUI.Scripts.UI.UISprite>();
+            var uiSprite = bubbleGo.AddComponent<UISprite>();
             uiSprite.atlas = _bubbleAtlas;
 
             var randomSpriteNumber = Random.Range(1, 4);
@@ -186,7 +186,7 @@ namespace letters.Scripts
             audio.clip = clip;
         }
 
-        private static void SetSpriteSize(NGUI.Scripts.UI.UISprite sprite)
+        private static void SetSpriteSize(UISprite sprite)
         {
             //we manualy set sprite size, because sprite in the new atlas can change applied resolution
             //so we need to calculate real size of atlas for anchors like bottomleft, bottomright, bottom, top

@@ -1,10 +1,8 @@
 using System;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 
-using letters.Spine.Unity;
+using Spine.Unity;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Application;
-using NGUI.Scripts.UI;
 
 namespace letters.Scripts
 {

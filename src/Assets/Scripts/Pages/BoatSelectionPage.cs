@@ -9,7 +9,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Pages;
 using Assets.FenvilorLib.Unity3D.NGUI.Strip;
 using Assets.FenvilorLib.Unity3D.Strip;
 using letters.Scripts.Pages.BoatSelectionMenu;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages

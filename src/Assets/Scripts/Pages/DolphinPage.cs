@@ -6,7 +6,6 @@ using Assets.FenvilorLib.Unity3D.HandHint.Tap;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using letters.Scripts.Pages.Dolphin;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -12,8 +12,7 @@ using Assets.FenvilorLib.Unity3D.NGUI.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using Assets.FenvilorLib.Unity3D.Pages;
 using letters.Scripts.Pages.Forming;
-using letters.Spine.Unity;
-using NGUI.Scripts.UI;
+using Spine.Unity;
 using UnityEngine;
 
 namespace letters.Scripts.Pages

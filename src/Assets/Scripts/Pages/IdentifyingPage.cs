@@ -10,7 +10,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using Assets.FenvilorLib.Unity3D.Timer;
 using letters.Scripts.Pages.Identifying;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages

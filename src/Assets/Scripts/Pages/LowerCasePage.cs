@@ -10,7 +10,6 @@ using Assets.FenvilorLib.Unity3D.NGUI.Pages;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using letters.Scripts.Pages.LowerCase;
-using NGUI.Scripts.Internal;
 
 namespace letters.Scripts.Pages
 {
@@ -24,7 +23,7 @@ namespace letters.Scripts.Pages
 
 		public PointerManipulationReporter PointerManipulationReporter;
 
-		public NGUI.Scripts.UI.UIPanel Panel;
+		public UIPanel Panel;
 
 		public global::letters.Scripts.Pages.LowerCase.RaftController RaftController;
 
@@ -98,7 +97,7 @@ namespace letters.Scripts.Pages
 		    this._indexTask = (!this.IsSetFinished ? this.OptionsProvider.LowerCaseProgress : 0);
 		    this.MediaPlayer.PlaySound("Acts/LowerCase/river_ambience", 0.3f, false, true);
 			this.RaftAnimation.SetStartPosition();
-			this.Panel.clipping = NGUI.Scripts.Internal.UIDrawCall.Clipping.None;
+			this.Panel.clipping = UIDrawCall.Clipping.None;
 			this._activeTimber = null;
 		}
 

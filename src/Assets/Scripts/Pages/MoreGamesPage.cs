@@ -1,7 +1,6 @@
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.NGUI.MoreGames;
 using Assets.FenvilorLib.Unity3D.NGUI.Pages;
-using NGUI.Scripts.Internal;
 
 namespace letters.Scripts.Pages
 {

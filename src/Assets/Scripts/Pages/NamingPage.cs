@@ -7,8 +7,6 @@ using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.HandHint.Tap;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
 using letters.Scripts.Pages.Naming;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages

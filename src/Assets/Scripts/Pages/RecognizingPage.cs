@@ -6,8 +6,6 @@ using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.NGUI.ProgressTools;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using letters.Scripts.Pages.Recognizing;
 using Assets.FenvilorLib.Unity3D.HandHint.Tap;
 using Assets.FenvilorLib.Unity3D.Pages;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Assets.FenvilorLib.Unity3D;
 using Assets.FenvilorLib.Unity3D.Animations;

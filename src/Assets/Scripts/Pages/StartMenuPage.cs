@@ -8,8 +8,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.Popup;
 using Assets.FenvilorLib.Unity3D.Timer;
 using letters.Scripts.Pages.StartMenu;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages

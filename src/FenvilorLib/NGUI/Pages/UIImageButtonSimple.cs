@@ -1,4 +1,3 @@
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace Assets.FenvilorLib.Unity3D.NGUI.Pages

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Animations;
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace Assets.FenvilorLib.Unity3D.NGUI.ProgressTools

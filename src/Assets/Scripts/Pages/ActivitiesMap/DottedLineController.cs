@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.ActivitiesMap

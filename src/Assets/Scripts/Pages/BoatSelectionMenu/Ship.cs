@@ -1,5 +1,4 @@
 using Assets.FenvilorLib.Unity3D.Application;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.BoatSelectionMenu

@@ -1,4 +1,3 @@
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.Dolphin

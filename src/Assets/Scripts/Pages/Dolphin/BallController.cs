@@ -4,7 +4,6 @@ using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Timer;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.Dolphin

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using Assets.FenvilorLib.Unity3D.Application;
-using letters.Spine.Unity;
+using Spine.Unity;
 using UnityEngine;
-using AnimationState = letters.Spine.AnimationState;
+using AnimationState = Spine.AnimationState;
 
 namespace letters.Scripts.Pages.Dolphin
 {

@@ -1,6 +1,5 @@
 using System;
 using Assets.FenvilorLib.Unity3D.Timer;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.Dolphin

@@ -6,7 +6,6 @@ using Assets.FenvilorLib.Unity3D.Layout;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.Timer;
 using UnityEngine;
-using NGUI.Scripts.UI;
 
 namespace letters.Scripts.Pages.Forming {
     public static class LetterBuilder {

@@ -1,7 +1,6 @@
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Layout;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using EasingFunction = Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 

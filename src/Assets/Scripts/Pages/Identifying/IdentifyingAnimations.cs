@@ -1,9 +1,8 @@
 using System;
-using letters.Spine.Unity;
+using Spine.Unity;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.Identifying

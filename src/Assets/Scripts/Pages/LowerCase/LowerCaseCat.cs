@@ -3,7 +3,7 @@ using System.Collections;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
-using letters.Spine.Unity;
+using Spine.Unity;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.LowerCase
@@ -15,7 +15,7 @@ namespace letters.Scripts.Pages.LowerCase
         public Action MoveDownRaft;
 
         private Storyboard _storyboard;
-        private letters.Spine.AnimationState.CompleteDelegate _completeEvent;
+        private Spine.AnimationState.CompleteDelegate _completeEvent;
 
         private void OnDisable()
         {
@@ -42,7 +42,7 @@ namespace letters.Scripts.Pages.LowerCase
 
         #region Animation
 
-        private void SetAnimation(string animationName, bool loop, letters.Spine.AnimationState.CompleteDelegate complete)
+        private void SetAnimation(string animationName, bool loop, Spine.AnimationState.CompleteDelegate complete)
         {
             _completeEvent = complete;
             Cat.state.ClearTracks();
@@ -50,13 +50,13 @@ namespace letters.Scripts.Pages.LowerCase
             Cat.state.Complete += complete;
         }
 
-        private void Prepare(letters.Spine.AnimationState state, int trackIndex, int loopCount)
+        private void Prepare(Spine.AnimationState state, int trackIndex, int loopCount)
         {
             Cat.state.Complete -= Prepare;
             SetAnimation("jump_preparation", false, Jump);
         }
 
-        private void Jump(letters.Spine.AnimationState state, int trackIndex, int loopCount)
+        private void Jump(Spine.AnimationState state, int trackIndex, int loopCount)
         {
             Cat.state.Complete -= Jump;
             SetAnimation("jump_jump", false, Swim);
@@ -64,7 +64,7 @@ namespace letters.Scripts.Pages.LowerCase
             StartCoroutine(MoveDown());
         }
 
-        private void Swim(letters.Spine.AnimationState state, int trackIndex, int loopCount)
+        private void Swim(Spine.AnimationState state, int trackIndex, int loopCount)
         {
             Cat.state.Complete -= Swim;
             SetAnimation("swim", false, null);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.LowerCase
@@ -12,9 +11,9 @@ namespace letters.Scripts.Pages.LowerCase
 
 		private readonly List<UnityEngine.Vector2> _correctPositions;
 
-		public NGUI.Scripts.UI.UISprite[] TopLettersSprites;
+		public UISprite[] TopLettersSprites;
 
-		public NGUI.Scripts.UI.UISprite[] BottomLettersSprites;
+		public UISprite[] BottomLettersSprites;
 
 		public bool[] Passed;
 
@@ -49,8 +48,8 @@ namespace letters.Scripts.Pages.LowerCase
 
 		public void InitRaft(bool isBabyMode, int index, string letter)
 		{
-			NGUI.Scripts.UI.UISprite bottomSprite = this.BottomLettersSprites[index];
-			NGUI.Scripts.UI.UISprite topSprite = this.TopLettersSprites[index];
+			UISprite bottomSprite = this.BottomLettersSprites[index];
+			UISprite topSprite = this.TopLettersSprites[index];
 			if (!isBabyMode)
 			{
 				bottomSprite.enabled = true;

@@ -1,18 +1,17 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Application;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.LowerCase
 {
 	public class Timber : UnityEngine.MonoBehaviour
 	{
-		public NGUI.Scripts.UI.UISprite View;
+		public UISprite View;
 
 		public UnityEngine.BoxCollider2D Collider;
 
-		public List<NGUI.Scripts.UI.UISprite> Labels;
+		public List<UISprite> Labels;
 
 		public UnityEngine.Vector2 StartPosition;
 
@@ -127,7 +126,7 @@ namespace letters.Scripts.Pages.LowerCase
 		public void SetDepth(int depth)
 		{
 			this.View.depth = depth;
-			foreach (NGUI.Scripts.UI.UISprite label in this.Labels)
+			foreach (UISprite label in this.Labels)
 			{
 				label.depth = depth + 1;
 			}

@@ -1,11 +1,10 @@
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.LowerCase
 {
 	public class WaterController : UnityEngine.MonoBehaviour
 	{
-		public NGUI.Scripts.UI.UITexture Texture;
+		public UITexture Texture;
 
 		public float ScrollSpeed = 20f;
 

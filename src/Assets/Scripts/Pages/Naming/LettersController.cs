@@ -3,7 +3,6 @@ using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Pages;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Application = letters.Scripts.Application;
 

@@ -5,7 +5,6 @@ using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Application;
 using letters.Scripts.Pages;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Application = letters.Scripts.Application;
 using EasingMode = Assets.FenvilorLib.Unity3D.Animations.EasingFunction.EasingMode;

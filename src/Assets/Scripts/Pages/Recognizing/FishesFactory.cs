@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Timer;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

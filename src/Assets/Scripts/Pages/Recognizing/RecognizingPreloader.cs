@@ -1,5 +1,4 @@
 using Assets.FenvilorLib.Unity3D.Application;
-using NGUI.Scripts.UI;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,5 +1,3 @@
-using NGUI.Scripts.Internal;
-using NGUI.Scripts.UI;
 using System.Collections;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ namespace letters.Scripts.Pages.Rewards
 {
 	public class RewardPart : MonoBehaviour
 	{
-		public NGUI.Scripts.UI.UITexture View;
+		public UITexture View;
 		public BoxCollider BoxCollider;
 		public GameObject Group;
 		public GameObject GroupBack;

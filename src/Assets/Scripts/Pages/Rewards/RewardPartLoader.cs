@@ -6,11 +6,11 @@ namespace letters.Scripts.Pages.Rewards
     public class RewardPartLoader : MonoBehaviour
     {
         public string PathTexture;
-        NGUI.Scripts.UI.UITexture _texture;
+        UITexture _texture;
 
         void Awake()
         {
-            _texture = gameObject.GetComponent<NGUI.Scripts.UI.UITexture>();
+            _texture = gameObject.GetComponent<UITexture>();
         }
 
         void OnEnable()

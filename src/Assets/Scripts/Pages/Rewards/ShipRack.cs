@@ -9,8 +9,8 @@ namespace letters.Scripts.Pages.Rewards
         const string ShipRackPath = "Images/Rewards/part_1_";
         const string SubmarineRackPath = "Images/Rewards/submarine_rack_";
         public List<GameObject> RackPanels;
-        public List<NGUI.Scripts.UI.UITexture> ShipRackTextures;
-        public List<NGUI.Scripts.UI.UITexture> SubmarineRackTextures;
+        public List<UITexture> ShipRackTextures;
+        public List<UITexture> SubmarineRackTextures;
 
         void OnEnable()
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGUI.Scripts.UI;
 using Assets.FenvilorLib.Unity3D.Layout;
 
 

@@ -4,7 +4,6 @@ using EasingFunction = Assets.FenvilorLib.Unity3D.Animations.EasingFunction;
 using Assets.FenvilorLib.Unity3D.Input;
 using Assets.FenvilorLib.Unity3D.Layout;
 using Assets.FenvilorLib.Unity3D.NGUI.Input;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace letters.Scripts.Pages.ShipWreck

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader;
-using NGUI.Scripts.UI;
 using UnityEngine;
 
 namespace Assets.FenvilorLib.Unity3D.Pages.NGUI.ResourcesLoader

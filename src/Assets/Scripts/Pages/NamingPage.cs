@@ -130,13 +130,13 @@ namespace letters.Scripts.Pages
 
         private void PlayLetterName(bool isBigLetter, bool playOnlyLetter = false)
         {
-            string contentPrefix = "alphabet/" + (isBigLetter ? "upper" : "lower");
-            string prefix = "BigLetters/" + CheckPrefix(Letter.ToString());
+            string caseSound = "alphabet/" + (isBigLetter ? "upper" : "lower");
+            string letterSound = "BigLetters/" + CheckPrefix(Letter.ToString());
 
             if (!playOnlyLetter)
-                MediaPlayer.PlaySoundsLine(contentPrefix, prefix);
+                MediaPlayer.PlaySoundsLine(caseSound, letterSound);
             else
-                MediaPlayer.PlaySound(prefix);
+                MediaPlayer.PlaySound(letterSound);
         }
 
         private void InitTapHint( TimeSpan firstInterval)

@@ -351,7 +351,7 @@ namespace letters.Scripts.Pages
 		            return;
 		        }
 
-		        string info = GetLetter();
+		        string letterSound = GetLetterSound();
 
 		        if (_helpSoundIndex < 3)
 		        {
@@ -359,7 +359,7 @@ namespace letters.Scripts.Pages
                     {
                         "Acts/ShipWreck/Ship/Ship_" + _helpSoundIndex,
                         "Acts/ShipWreck/Ship/Ship_" + 3,
-                        info
+                        letterSound
                     });
 		        }
 
@@ -369,7 +369,7 @@ namespace letters.Scripts.Pages
                     {
                         "Acts/ShipWreck/Ship/Ship_" + _helpSoundIndex,
                         "Acts/ShipWreck/Ship/Ship_" + 11,
-                        info
+                        letterSound
                     });
 		        }
 
@@ -381,10 +381,10 @@ namespace letters.Scripts.Pages
            
 		}
 
-		private string GetLetter()
+		private string GetLetterSound()
 		{
-			var c = _lettersList[_activeLetterIndex + _startLetterIndex];
-			return "BigLetters/" + CheckPrefix(c.ToString());
+			var letter = _lettersList[_activeLetterIndex + _startLetterIndex];
+			return "BigLetters/" + CheckPrefix(letter.ToString());
 		}
 	}
 }

@@ -97,17 +97,17 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
         /// <param name="yamlText">string containing all data from YAML</param>
 		public static TextureWrapMode ParseWrapMode (string yamlText)
 		{
-			var nWrapMode = String.Empty;
+			var sWrapMode = String.Empty;
 			var strings = yamlText.Split("\r\n".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
             foreach (var s in strings) {
                 if (s.Contains (wrapModeParseRule)) {
                     var sTokens = s.Split (wrapModeParseRule.ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
-					nWrapMode = sTokens[0];
+					sWrapMode = sTokens[0];
 					break;
 				}
 			}
 			var nMode = 0;
-			int.TryParse(nWrapMode, out nMode);
+			int.TryParse(sWrapMode, out nMode);
 
 			switch(nMode)
 			{

@@ -7,8 +7,6 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
 {
     public class ResourcesLoaderFromAssetBundle : ResourcesLoaderBase
     {
-        const string PathToResources = "Assets/Resources/";
-
         string _appName;
         List<AssetBundle> _assetBundles = new List<AssetBundle>();
 
@@ -26,7 +24,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
 
         public override T Load<T>(string path)
         {
-            return FindAssetByFullPath<T>(PathToResources + path);
+            return FindAssetByFullPath<T>(ResourcesLoaderSettingsBase.PathToResources + path);
         }
 
         public override void Unload(UnityEngine.Object asset)
@@ -39,7 +37,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
                 Path.GetDirectoryName(path) +
                 "/" +
                 Path.GetFileNameWithoutExtension(path);
-            return FindAssetsByFullPath<Sprite>(PathToResources + resourcesPath);
+            return FindAssetsByFullPath<Sprite>(ResourcesLoaderSettingsBase.PathToResources + resourcesPath);
         }
 
         protected List<T> FindAssetsByFullPath<T> (string assetName) where T:UnityEngine.Object

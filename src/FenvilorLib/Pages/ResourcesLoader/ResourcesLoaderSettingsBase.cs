@@ -18,7 +18,7 @@ namespace Assets.FenvilorLib.Unity3D.Pages.ResourcesLoader
     public abstract class ResourcesLoaderSettingsBase : MonoBehaviour
     {
 
-        const string PathToResources = "Assets/Resources/";
+        internal const string PathToResources = "Assets/Resources/";
 
         public event Action LoadStarted;
         public event Action LoadFinished;
